@@ -37,6 +37,11 @@ namespace Galvirel.Applications.PowerBlog.Controls
 		
 		private string CurrentTitle = "";
 
+		public WebBrowser()
+		{
+			InitializeComponent();
+		}
+
 		/// <summary>
 		/// Visited URLs are added to the address list without duplicates. about:blank is left out
 		/// of the list and the text box, but subscribers are still notified.

@@ -15,7 +15,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 	using Galvirel.Applications.PowerBlog.PersonalClient2;
 	using Galvirel.Applications.PowerBlog.BlogObjects;
 	using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
-	using Galvirel.Applications.PowerBlog.BlogObjects.View;
 	using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
 
 	public class App {
@@ -486,16 +485,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 				}
 		
 				static internal string GetTempPath() {
-					System.Text.StringBuilder sb = new System.Text.StringBuilder(255);
-					int x;
-					for (x=0; x < sb.Capacity; x++) sb.Append(" ");
-					int result = GetTempPathA(255, sb);
-					if (result > sb.ToString().Trim().Length) {
-						sb = new System.Text.StringBuilder(result + 1);
-						for (int y=0; y < sb.Capacity; y++) sb.Append(" ");
-						result = GetTempPathA(255,sb);
-					}
-					if (result > 0) return sb.ToString().Substring(0, result); else return "";
+					return System.IO.Path.GetTempPath();
 				}
 			#endregion
                    

@@ -19,7 +19,6 @@ using Galvirel.Applications.Util;
 using Galvirel.Applications.Util.Menuing;
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-using Galvirel.Applications.PowerBlog.BlogObjects.Publishing.Extensibility;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing.WinForms;
 using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
 

@@ -8,7 +8,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 	
 	using System.Windows.Forms;
 
-	using Galvirel.Utilities;
 
 	using Galvirel.Applications.PowerBlog.BlogObjects;
 	using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;

@@ -351,33 +351,13 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 		protected Bitmap CaptureScreen()
 		{
-			int hDC;
-			int hMemDC;
-			int hBitmap;
-			int hBmp;
-			int A;
 			Bitmap bmp;
 
-			// A "DISPLAY" device context covers the screen, so the copy below takes the whole
-			// display, not one window.
-			hDC = CreateDC("DISPLAY", "", "", "");
-			hMemDC = CreateCompatibleDC(hDC);
-			// Indexes 8 and 10 are read as the width and height in pixels, so the bitmap and the
-			// copy match the screen size.
-			FW = GetDeviceCaps(hDC, 8);
-			FH = GetDeviceCaps(hDC, 10);
-			hBitmap = CreateCompatibleBitmap(hDC, FW, FH);
-			hBmp = SelectObject(hMemDC, hBitmap);
-			A = BitBlt(hMemDC, 0, 0, FW, FH, hDC, 0, 0, SRCCOPY);
-			// The original object is selected back before the memory DC is deleted, which also
-			// hands back the captured bitmap handle.
-			hBitmap = SelectObject(hMemDC, hBmp);
-			A = DeleteDC(hDC);
-			A = DeleteDC(hMemDC);
-			// FromHbitmap builds a separate GDI+ bitmap, so the GDI handle can be deleted on the
-			// next line.
-			bmp = Image.FromHbitmap(new IntPtr(hBitmap));
-			DeleteObject(hBitmap);
+			// The copy takes the whole display, not one window.
+			FW = Screen.PrimaryScreen.Bounds.Width;
+			FH = Screen.PrimaryScreen.Bounds.Height;
+			bmp = new Bitmap(FW, FH);
+			Graphics.FromImage(bmp).CopyFromScreen(0, 0, 0, 0, bmp.Size);
 			return bmp;
 
 		}

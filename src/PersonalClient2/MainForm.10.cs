@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using AxSHDocVw;
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using Galvirel.Applications.PowerBlog.Controls;
-using Galvirel.Applications.PowerBlog.CommonUtil;
 
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2

@@ -7,10 +7,8 @@ using Microsoft.Win32;
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util;
+using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 using Galvirel.Applications.PowerBlog.Controls;
-using Galvirel.Applications.PowerBlog.NewsReading;
-using Galvirel.Applications.PowerBlog.Prefs;
 using Galvirel.Applications.PowerBlog.PersonalClient2;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2

@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Galvirel.Applications.PowerBlog.BlogObjects;
-using Galvirel.Applications.PowerBlog.CommonUtil;
 using AxSHDocVw;
-using Crownwood.Magic.Docking;
 using Crownwood.Magic.Menus;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2

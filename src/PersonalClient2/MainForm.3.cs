@@ -5,11 +5,9 @@ using System.Windows.Forms;
 using System.Resources;
 using System.Xml;
 using Galvirel.Applications.Util.Menuing;
-using Galvirel.Applications.Util.Boxing;
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
 using Galvirel.Applications.PowerBlog.Controls;
-using Galvirel.Applications.PowerBlog.Controls.Designer;
 using LogLevel = Galvirel.Applications.PowerBlog.BlogObjects.Util.LogLevel;
 using LogEventSeverity = Galvirel.Applications.PowerBlog.BlogObjects.Util.LogEventSeverity;
 

@@ -9,9 +9,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 	using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
 	using Galvirel.Applications.PowerBlog.Controls;
 	using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
-	using Galvirel.Applications.PowerBlog.BlogObjects.Util;
+	using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 	using Galvirel.Applications.PowerBlog.PersonalClient2.net.powerblog.services.version;
-	using Galvirel.Accessibility;
 	using AxSHDocVw;
 
 	public partial class MainForm : System.Windows.Forms.Form

@@ -10,16 +10,12 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 	using System.Security.Policy;
 	using System.Windows.Forms.Design;
 
-	using Crownwood.Magic.Docking;
 	using Crownwood.Magic.Controls;
 	using Crownwood.Magic.Common;
 	using Crownwood.Magic.Menus;
 
-	using Galvirel.Applications.PowerBlog.Util;
 	using Galvirel.Applications.PowerBlog.BlogObjects;
 	using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-	using Galvirel.Applications.PowerBlog.BlogObjects.RepositoryUtil;
-	using Galvirel.Applications.PowerBlog.DataServices;
 	using Galvirel.Applications.PowerBlog.Controls;
 	using Microsoft.VisualBasic;
 
@@ -110,7 +106,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// The item is registered locally before it is queued, so it can be looked up by id as
 			// soon as the queue starts reporting on it.
 			this.QueueItems.Add(qitemId, qitem);
-			this.App.PublishQueue.AddQueueItem(qitem);
+			App.PublishQueue.AddQueueItem(qitem);
 		} // method PublishBlog
 
 		#endregion
@@ -238,7 +234,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			PublishQueueItem qitem = new PublishQueueItem(target, true, blog, QueueItemClass.BlogPublish, QueueItemAction.PublishPlop, qitemId, mode);
 			qitem.Text = "Publish Blog: " + blog.Name + " [" + blog.Id + "]";
 			this.QueueItems.Add(qitemId, qitem);
-			this.App.PublishQueue.AddQueueItem(qitem);
+			App.PublishQueue.AddQueueItem(qitem);
 		} // method PublishBlog
 
 		#endregion
@@ -353,7 +349,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			PublishQueueItem qitem = new PublishQueueItem(target, true, article, QueueItemClass.ArticlePost, QueueItemAction.PublishArticle, qitemId, publish);
 			qitem.Text = "Publish Article: " + article.Title + " [" + article.Id + "]";
 			this.QueueItems.Add(qitemId, qitem);
-			this.App.PublishQueue.AddQueueItem(qitem);
+			App.PublishQueue.AddQueueItem(qitem);
 		} // method PostArticle
 
 		/// <summary>
@@ -538,7 +534,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// setting and the tab follow it.
 			MenuCommand logMenuCmd = MenuCmdByName("View", "Log", "Show Log"); 
 			logMenuCmd.Checked = !logMenuCmd.Checked;
-			this.App.UserViewSettings.DisplayLog = logMenuCmd.Checked;
+			App.UserViewSettings.DisplayLog = logMenuCmd.Checked;
 			if (logMenuCmd.Checked)
 			{
 				// The log tab is re-added and the output area's visibility is rechecked, since it
@@ -561,7 +557,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// Renaming a menu caption breaks this lookup.
 			MenuCommand mcmd = MainMenu.MenuCommands["&View"].MenuCommands["&Highlight Hover"];
 			mcmd.Checked = !mcmd.Checked;
-			this.App.UserViewSettings.ArticleListHoverRows = mcmd.Checked;
+			App.UserViewSettings.ArticleListHoverRows = mcmd.Checked;
 
 			for (int i=0; i < this.DocList.TabPages.Count;i++)
 			{
@@ -578,7 +574,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			MenuCommand mcmd = MainMenu.MenuCommands["&View"].MenuCommands["&Preview Pane"];
 			mcmd.Checked = !mcmd.Checked;
-			this.App.UserViewSettings.DisplayPreviewPane = mcmd.Checked;
+			App.UserViewSettings.DisplayPreviewPane = mcmd.Checked;
 
 			for (int i=0; i < this.DocList.TabPages.Count;i++)
 			{
@@ -593,7 +589,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			MenuCommand mcmd = MainMenu.MenuCommands["&View"].MenuCommands["&AutoPreview"];
 			mcmd.Checked = !mcmd.Checked;
-			this.App.UserViewSettings.AutoPreview = mcmd.Checked;
+			App.UserViewSettings.AutoPreview = mcmd.Checked;
 
 			// AutoPreview takes effect by rebuilding each open blog browser's article list, not by
 			// setting a flag on it.
@@ -615,7 +611,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			this.BlogTitleArea.Visible = vis;
 			MenuCommand vismcmd = MainMenu.MenuCommands["&View"].MenuCommands["&Title Panel"];
 			vismcmd.Checked = vis;
-			this.App.UserViewSettings.DisplayTitlePanel = vismcmd.Checked;
+			App.UserViewSettings.DisplayTitlePanel = vismcmd.Checked;
 		} // method ToggleTitlePanelVisibility
 		
 		public void SetMainToolbarIconSize(bool large)
@@ -631,12 +627,12 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if (large)
 			{
 				this.MainToolbar.ImageList = this.Images32;
-				this.App.UserViewSettings.MainToolbarIconSize = IconSize.Large;
+				App.UserViewSettings.MainToolbarIconSize = IconSize.Large;
 			}
 			else
 			{
 				this.MainToolbar.ImageList = this.Images16;
-				this.App.UserViewSettings.MainToolbarIconSize = IconSize.Small;
+				App.UserViewSettings.MainToolbarIconSize = IconSize.Small;
 			}
 
 			// The toolbar is resized after the image list changes, since button sizes depend on
@@ -656,7 +652,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			
 			MenuCommand vismcmd = MainMenu.MenuCommands["&View"].MenuCommands["&Status Bar"];
 			vismcmd.Checked = this.sbStatusBar.Visible;
-			this.App.UserViewSettings.DisplayStatusBar = vismcmd.Checked;
+			App.UserViewSettings.DisplayStatusBar = vismcmd.Checked;
 		} // method ToggleStatusBarVisibility
 		
 		public void ToggleToolbarCaptions()
@@ -675,7 +671,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// Button text changes the toolbar's height, so it is resized before the setting is
 			// saved.
 			SizeMainToolbar();
-			this.App.UserViewSettings.DisplayMainToolbarCaptions = vismcmd.Checked;
+			App.UserViewSettings.DisplayMainToolbarCaptions = vismcmd.Checked;
 		} // method ToggleToolbarCaptions
 		
 		public void ToggleShowToolbar()
@@ -687,7 +683,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			MenuCommand vismcmd = MainMenu.MenuCommands["&View"].MenuCommands["T&oolbar"].MenuCommands["Show &Toolbar"];
 			vismcmd.Checked = this.MainToolbar.Visible;
 			SizeMainToolbar();
-			this.App.UserViewSettings.DisplayMainToolbar = vismcmd.Checked;
+			App.UserViewSettings.DisplayMainToolbar = vismcmd.Checked;
 		} // method ToggleShowToolbar
 	
 		#endregion

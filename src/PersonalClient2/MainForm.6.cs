@@ -13,10 +13,7 @@ using System.Drawing.Printing;
 using System.CodeDom.Compiler;
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
-using Galvirel.Applications.PowerBlog.BlogObjects.Scripting;
-using Galvirel.Applications.PowerBlog.BlogObjects.Search;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util;
-using Galvirel.Applications.PowerBlog.BlogObjects.Importers;
+using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
 using Galvirel.Applications.PowerBlog.BlogObjects.Rss;
 using Galvirel.Applications.PowerBlog.Controls;
@@ -24,9 +21,6 @@ using Galvirel.Applications.PowerBlog.PersonalClient2;
 using MiscUtil = Galvirel.MiscUtil;
 using Crownwood.Magic.Controls;
 using CommonVariables = Galvirel.Applications.PowerBlog.PersonalClient2.App;
-using Crownwood.Magic.Docking;
-using CodeBox;
-using TablePicker;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
 {

@@ -13,7 +13,6 @@ using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
 using Galvirel.Applications.PowerBlog.BlogObjects.Rss;
 using Galvirel.Applications.PowerBlog.Controls;
 using Crownwood.Magic.Controls;
-using Crownwood.Magic.Docking;
 using mshtml;
 using Galvirel;
 using System.Xml;
@@ -22,6 +21,7 @@ using WebBrowser = Galvirel.Applications.PowerBlog.Controls.WebBrowser;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
 {
+	using Util = Galvirel.Applications.PowerBlog.BlogObjects.Util;
 	public partial class MainForm : System.Windows.Forms.Form
 	{
 		#region Properties
@@ -796,7 +796,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                         switch (thisControl.GetType().Name)
                         {
                             case "BlogBrowser":
-                                if (((BlogBrowser)thisControl).CurrentView == BlogBrowser.BlogBrowserView.ArticleList)
+                                if (((BlogBrowser)thisControl).CurrentView == BlogBrowser.BlogBrowserView.Article)
                                     art = ((BlogBrowser)thisControl).SelectedArticle;
                                 break;
                         }

@@ -12,16 +12,11 @@ using Microsoft.Win32;
 
 using Galvirel;
 using Galvirel.Threading;
-using Galvirel.ObjectInspector;
 using Galvirel.Controls;
 using Galvirel.Applications.PowerBlog.Controls;
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-using Galvirel.Applications.PowerBlog.BlogObjects.Publishing.Plop;
-using PBText = Galvirel.Applications.PowerBlog.BlogObjects.Text.Text;
-using Galvirel.Applications.PowerBlog.BlogObjects.Text.Layout;
 using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
-using Galvirel.Applications.PowerBlog.ArticleEditorControls;
 
 using Galvirel.Applications.PowerBlog.PersonalClient2;
 using XPMenu = Crownwood.Magic.Menus.MenuControl;
@@ -32,6 +27,7 @@ using System.Diagnostics;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
 {
+	using Util = Galvirel.Applications.PowerBlog.BlogObjects.Util;
 	public partial class MainForm : System.Windows.Forms.Form
 	{
 		#region Accessors
@@ -316,7 +312,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 				case "Publish":
 					if (SelectedBlog != null)
-						PublishBlog(SelectedBlog);
+						PublishBlog(SelectedBlog, Plop.PublishMode.NEW);
 					break;
 
 				case "Down":
@@ -519,7 +515,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 							else
 								BlogTitlePic.Image = Images16.Images[14];
 
-							if (((BlogBrowser)SelectedControl).CurrentView == BlogBrowser.ViewType.Articles)
+							if (((BlogBrowser)SelectedControl).CurrentView == BlogBrowser.BlogBrowserView.Article)
 								CurrentStatus = StatusType.BrowsingArticles;
 							else
 								CurrentStatus = StatusType.EditingPlop;

@@ -5,8 +5,7 @@ using Microsoft.VisualBasic;
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util;
-using Galvirel.Libraries.CommonUtil;
+using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 using Galvirel.Applications.PowerBlog.Controls;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2 {

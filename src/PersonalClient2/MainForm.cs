@@ -10,11 +10,9 @@ using System.Web.Services.Protocols;
 using System.IO;
 using Crownwood.Magic.Controls;
 using Crownwood.Magic.Menus;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util;
+using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-using CodeBoxControl;
-using Galvirel.Applications.PowerBlog.BlogObjects.RssHelper;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 	public partial class MainForm : System.Windows.Forms.Form	{

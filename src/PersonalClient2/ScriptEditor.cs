@@ -10,6 +10,7 @@ using System.Xml;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
 {
+	using Util = Galvirel.Applications.PowerBlog.BlogObjects.Util;
 	public class ScriptEditor : System.Windows.Forms.Form
 	{
 		#region Windows Designer Stuff

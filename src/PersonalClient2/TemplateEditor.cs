@@ -12,6 +12,7 @@ using Galvirel.CodeBox;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
 {
+	using Util = Galvirel.Applications.PowerBlog.BlogObjects.Util;
 	public class TemplateEditor : System.Windows.Forms.Form
 	{
 		private System.Windows.Forms.Panel LeftPanel;

@@ -2,21 +2,17 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using SHDocVw;
 using mshtml;
 using Microsoft.VisualBasic;
-using Crownwood.Magic.Docking;
 using Microsoft.Win32;
 using Galvirel.Applications.PowerBlog.BlogObjects;
-using Galvirel.Applications.PowerBlog.BlogObjects.Serialization;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-using Galvirel.Applications.PowerBlog.BlogObjects.ImageEffects;
-using Galvirel.Applications.PowerBlog.BlogObjects.Activities;
 using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
 
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
 {
+	using Util = Galvirel.Applications.PowerBlog.BlogObjects.Util;
 	/// <summary>
 	/// Summary description for TemplatePreview.
 	/// </summary>

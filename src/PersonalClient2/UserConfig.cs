@@ -4,7 +4,7 @@ using System.Xml;
 using System.Windows.Forms;
 using System.Collections;
 using Galvirel;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util;
+using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
 {

@@ -1,5 +1,5 @@
 using System;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util;
+using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
 {

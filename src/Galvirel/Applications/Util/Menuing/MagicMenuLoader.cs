@@ -10,8 +10,6 @@ using System.Reflection;
 using Crownwood.Magic.Menus;
 using Crownwood.Magic.Collections;
 using System.Web;
-using blogExtension;
-using Galvirel.BlogObjects;
 
 namespace Galvirel.Applications.Util.Menuing
 {
