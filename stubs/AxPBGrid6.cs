@@ -201,7 +201,7 @@ namespace AxPBGrid6
 		private Hashtable fonts = new Hashtable();
 		private ListViewItem selected;
 		private bool redraw = true, selecting, resizing, sortDesc = true;
-		private int sortCol = 7;
+		private int sortCol = 7; // COL_CREATEDATE, newest first
 
 		public event __PBGrid_KeyDownEventHandler KeyDownEvent;
 		public event __PBGrid_MouseDownEventHandler MouseDownEvent;
@@ -329,11 +329,13 @@ namespace AxPBGrid6
 		public void Clear(bool resetColumns)
 		{
 			List.Items.Clear();
-			if (!resetColumns)
-				return;
-			List.Columns.Clear();
-			for (int i = 0; i < ColumnKeys.Length; i++)
-				List.Columns.Add(Captions[i], Widths[i]);
+			for (int i = 0; resetColumns && i < ColumnKeys.Length; i++)
+			{
+				if (List.Columns.Count == i)
+					List.Columns.Add(Captions[i]);
+				List.Columns[i].Width = Widths[i];
+				List.Columns[i].DisplayIndex = i;
+			}
 		}
 
 		public void PB_SetMousePointer(int pointer)

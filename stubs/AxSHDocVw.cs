@@ -88,7 +88,7 @@ namespace AxSHDocVw
 
 	public class AxWebBrowser : Control, ISupportInitialize
 	{
-		private TextBox view = new TextBox();
+		private RichTextBox view = new RichTextBox();
 		private mshtml.HtmlDocumentImpl doc;
 		private string location = "";
 		private bool busy;
@@ -106,10 +106,8 @@ namespace AxSHDocVw
 
 		public AxWebBrowser()
 		{
-			view.Multiline = true;
 			view.ReadOnly = true;
 			view.BackColor = System.Drawing.SystemColors.Window;
-			view.ScrollBars = ScrollBars.Vertical;
 			view.Dock = DockStyle.Fill;
 			Controls.Add(view);
 		}

@@ -70,6 +70,8 @@ namespace Galvirel
 		public static DateTime ParseDateTime(string value)
 		{
 			string s = value.Trim();
+			if (s == "")
+				return DateTime.Now;
 			Match m = Regex.Match(s, @"^(.*\d\d:\d\d(:\d\d)?)\s*([+-])(\d\d)(\d\d)$");
 			if (m.Success)
 				return DateTimeOffset.Parse(m.Groups[1].Value + " " + m.Groups[3].Value + m.Groups[4].Value + ":" + m.Groups[5].Value, CultureInfo.InvariantCulture).LocalDateTime;

@@ -128,10 +128,12 @@ namespace Galvirel.Applications.PowerBlog.Controls
 					{
 						break;
 					}
+					System.Windows.Forms.Application.DoEvents();
 					System.Threading.Thread.Sleep(0);
 				}
 				while (IE.Busy == true)
 				{
+					System.Windows.Forms.Application.DoEvents();
 					System.Threading.Thread.Sleep(0);
 				}
 			}
@@ -316,6 +318,7 @@ namespace Galvirel.Applications.PowerBlog.Controls
 			this.IE.Location = new System.Drawing.Point(8, 40);
 			this.IE.OcxState = ((System.Windows.Forms.AxHost.State)(resources.GetObject("IE.OcxState")));
 			this.IE.Size = new System.Drawing.Size(300, 150);
+			this.IE.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.IE.TabIndex = 2;
 			this.IE.StatusTextChange += new AxSHDocVw.DWebBrowserEvents2_StatusTextChangeEventHandler(IE_StatusTextChange);
 			this.IE.TitleChange += new AxSHDocVw.DWebBrowserEvents2_TitleChangeEventHandler(IE_TitleChanged);

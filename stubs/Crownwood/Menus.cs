@@ -113,6 +113,7 @@ namespace Crownwood.Magic.Menus
 				ShortcutKeys = (Keys)command.Shortcut;
 				Sync(null, null);
 				command.Changed += Sync;
+				DropDownOpening += RefreshImages;
 				for (int i = 0; i < command.MenuCommands.Count; i++)
 					DropDownItems.Add(owner.MakeItem(command.MenuCommands[i]));
 				command.MenuCommands.Added += delegate(MenuCommand c) { DropDownItems.Add(owner.MakeItem(c)); };
@@ -120,10 +121,24 @@ namespace Crownwood.Magic.Menus
 
 			private void Sync(object sender, EventArgs e)
 			{
+				if (command.Text == "-" && Owner != null)
+				{
+					command.Changed -= Sync;
+					Owner.Items.Insert(Owner.Items.IndexOf(this), owner.MakeItem(command));
+					Owner.Items.Remove(this);
+					return;
+				}
 				Text = command.Text;
 				Checked = command.Checked;
 				Enabled = command.Enabled;
 				Visible = command.Visible;
+			}
+
+			private void RefreshImages(object sender, EventArgs e)
+			{
+				foreach (ToolStripItem item in DropDownItems)
+					if (item is CommandItem)
+						item.Image = ((CommandItem)item).command.ShownImage;
 			}
 
 			protected override void OnClick(EventArgs e)

@@ -187,7 +187,7 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Publishing
 
 		public override void ImportRecentPosts(int count)
 		{
-			OnImportStarted("Importing up to " + count + " recent posts.");
+			OnImportStarted("Importing posts.");
 			try
 			{
 				object[] posts = (object[])Call("getRecentPosts", BlogId, count);

@@ -1,5 +1,3 @@
-using System;
-using System.Text;
 using System.Xml;
 
 namespace Galvirel.Applications.PowerBlog.BlogObjects.Rss
@@ -53,7 +51,7 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Rss
 				string key = Text(item, "guid");
 				if (key == "")
 					key = Text(item, "link");
-				string id = SafeId(key == "" ? Text(item, "title") : key);
+				string id = Util.CreateId(key == "" ? Text(item, "title") : key);
 				string title = Text(item, "title"), body = Text(item, "description"), url = Text(item, "link");
 				string date = Text(item, "pubDate"), author = Text(item, "author"), category = Text(item, "category");
 				Article art = blog.Articles[id];
@@ -72,20 +70,6 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Rss
 				art.Category = category;
 			}
 			return added;
-		}
-
-		/// <summary>An id made of letters, digits and single underscores (gaps-own §14.9).</summary>
-		internal static string SafeId(string text)
-		{
-			StringBuilder sb = new StringBuilder();
-			foreach (char c in text)
-			{
-				if (c < 128 && char.IsLetterOrDigit(c))
-					sb.Append(c);
-				else if (sb.Length > 0 && sb[sb.Length - 1] != '_')
-					sb.Append('_');
-			}
-			return sb.ToString().TrimEnd('_');
 		}
 
 		private static string Text(XmlNode parent, string name)

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace Galvirel.Controls
 {
 	/// <summary>
-	/// Pop-up rows x columns grid. It hides itself on a cell click (Cancel false), or on Esc or losing focus (Cancel true).
+	/// Pop-up rows x columns grid. It hides itself on a cell click (Cancel false), or on Esc, the mouse leaving or losing focus (Cancel true).
 	/// </summary>
 	public class TablePicker : System.Windows.Forms.Form
 	{
@@ -53,6 +53,7 @@ namespace Galvirel.Controls
 			this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.TablePicker_MouseMove);
 			this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.TablePicker_MouseUp);
 			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.TablePicker_KeyDown);
+			this.MouseLeave += new System.EventHandler(this.TablePicker_Deactivate);
 			this.Deactivate += new System.EventHandler(this.TablePicker_Deactivate);
 
 		}

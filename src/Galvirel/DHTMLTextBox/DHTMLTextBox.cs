@@ -34,6 +34,7 @@ namespace Galvirel.DHTMLTextBox
 		private const string Voids = " BR IMG HR INPUT META LINK ";
 		private const string Skips = " SCRIPT STYLE HEAD TITLE ";
 		private static readonly float[] Sizes = {8, 10, 12, 14, 18, 24, 36};
+		private static readonly Regex TagStart = new Regex(@"\G<(/?)([A-Za-z]\w*)|\G<!");
 
 		private System.Windows.Forms.RichTextBox rtbView;
 		private System.ComponentModel.Container components = null;
@@ -280,15 +281,12 @@ namespace Galvirel.DHTMLTextBox
 				char c = html[i];
 				int j = i + 1;
 				string add = null;
-				Match m = Regex.Match(html.Substring(i, Math.Min(20, html.Length - i)), @"^<(/?)([A-Za-z]\w*)|^<!");
+				Match m = c == '<' ? TagStart.Match(html, i) : Match.Empty;
 				if (m.Success)
 				{
 					j = m.Value == "<!" && string.CompareOrdinal(html, i, "<!--", 0, 4) == 0 ? To("-->", i) : To(">", i);
 					string name = m.Groups[2].Value.ToUpper();
-					if (name == "")
-					{
-					}
-					else if (m.Groups[1].Length > 0)
+					if (m.Groups[1].Length > 0)
 					{
 						for (int k = open.Count - 1; k >= 0; k--)
 						{
@@ -309,7 +307,7 @@ namespace Galvirel.DHTMLTextBox
 						int k = html.IndexOf("</" + name, j, StringComparison.OrdinalIgnoreCase);
 						j = k < 0 ? html.Length : To(">", k);
 					}
-					else
+					else if (name != "")
 					{
 						Elem el = new Elem();
 						el.Name = name;

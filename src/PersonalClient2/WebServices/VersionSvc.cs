@@ -1,5 +1,4 @@
 using System;
-using System.Net;
 using System.Web.Services;
 using System.Web.Services.Description;
 using System.Web.Services.Protocols;
@@ -21,21 +20,11 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2.net.powerblog.services
 			this.Url = baseUrl.TrimEnd('/') + "/version";
 		}
 
-		/// <summary>
-		/// An unreachable service counts as "current", so start-up goes on without it.
-		/// </summary>
 		[SoapDocumentMethod("urn:PowerBlogServices/isCurrentVersion", RequestNamespace = "urn:PowerBlogServices", ResponseNamespace = "urn:PowerBlogServices", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public bool isCurrentVersion(string key, string package, string version)
 		{
-			try
-			{
-				object[] results = this.Invoke("isCurrentVersion", new object[] {key, package, version});
-				return (bool)results[0];
-			}
-			catch (WebException)
-			{
-				return true;
-			}
+			object[] results = this.Invoke("isCurrentVersion", new object[] {key, package, version});
+			return (bool)results[0];
 		}
 
 		[SoapDocumentMethod("urn:PowerBlogServices/getCurrentVersion", RequestNamespace = "urn:PowerBlogServices", ResponseNamespace = "urn:PowerBlogServices", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
