@@ -1,5 +1,5 @@
 // Stand-in for AxSHDocVw, the ActiveX wrapper of the Internet Explorer WebBrowser control: a plain renderer that loads
-// about:blank, files and http pages synchronously, keeps the document, title and history, raises the navigation events
+// about:blank, files and http pages (after Navigate returns, as the real control does), keeps the document, title and history, raises the navigation events
 // and shows the page's text.
 using System;
 using System.Collections;
@@ -182,6 +182,17 @@ namespace AxSHDocVw
 			if (before.cancel)
 				return false;
 			busy = true;
+			// Like the real control, the page loads after Navigate returns, from the message loop.
+			System.Threading.SynchronizationContext ui = System.Threading.SynchronizationContext.Current;
+			if (ui != null)
+				ui.Post(delegate { Complete(url); }, null);
+			else
+				Complete(url);
+			return true;
+		}
+
+		private void Complete(string url)
+		{
 			if (StatusTextChange != null)
 				StatusTextChange(this, new DWebBrowserEvents2_StatusTextChangeEvent("Opening page " + url + "..."));
 			string html;
@@ -209,7 +220,6 @@ namespace AxSHDocVw
 				StatusTextChange(this, new DWebBrowserEvents2_StatusTextChangeEvent("Done"));
 			if (ProgressChange != null)
 				ProgressChange(this, new DWebBrowserEvents2_ProgressChangeEvent(-1, 100));
-			return true;
 		}
 
 		private static string Fetch(string url)
