@@ -13,7 +13,7 @@ FIELDS = ["email", "name", "shortDesc", "longDesc", "steps", "log"]
 
 
 def parse_version(v):
-	return tuple(int(x) for x in v.split("."))
+	return tuple(int(x) for x in v.split("+")[0].split("."))
 
 
 def is_current(args):
