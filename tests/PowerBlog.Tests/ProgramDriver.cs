@@ -27,10 +27,18 @@ namespace PowerBlog.Tests
 		private static Control invoker;
 		private static Process services;
 		public static MainForm Form;
+		/// <summary>Exceptions that reached the UI thread's handler; a job's test asserts there are none.</summary>
+		public static System.Collections.Generic.List<Exception> Errors = new System.Collections.Generic.List<Exception>();
 		public static string Dir = Path.Combine(Path.GetTempPath(), "pbtests-" + Process.GetCurrentProcess().Id);
 
 		/// <summary>The running main window; starts one when none is open.</summary>
 		public static MainForm Start(params string[] args)
+		{
+			return Start(true, args);
+		}
+
+		/// <summary>Starts the program; with wait false it returns while MainForm_Load may still show a dialog.</summary>
+		public static MainForm Start(bool wait, params string[] args)
 		{
 			if (Form != null && !Ui(() => Form.IsDisposed))
 				return Form;
@@ -42,7 +50,7 @@ namespace PowerBlog.Tests
 				ManualResetEvent ready = new ManualResetEvent(false);
 				Thread t = new Thread(() =>
 				{
-					Application.ThreadException += (s, e) => Console.WriteLine("THREADEX " + e.Exception);
+					Application.ThreadException += (s, e) => { Errors.Add(e.Exception); Console.WriteLine(e.Exception); };
 					invoker = new Control();
 					invoker.CreateControl();
 					ready.Set();
@@ -54,6 +62,7 @@ namespace PowerBlog.Tests
 				ready.WaitOne();
 			}
 			ManualResetEvent loaded = new ManualResetEvent(false);
+			ManualResetEvent created = new ManualResetEvent(false);
 			Post(() =>
 			{
 				// App.Main after the expiry check
@@ -71,10 +80,13 @@ namespace PowerBlog.Tests
 				App.fMainForm.LoadStatusUpdate += new LoadStatusUpdateEventHandler(splash.UpdateLoadStatus);
 				App.fMainForm.Load += (s, e) => { splash.Close(); loaded.Set(); };
 				Form = App.fMainForm;
+				created.Set();
 				Form.Show();
 			});
-			if (!loaded.WaitOne(20000))
-				Ui(() => { foreach (Form o in Application.OpenForms) { Console.WriteLine("OPEN " + o.GetType() + " " + o.Text + " " + o.Visible); foreach (Control c in All(o)) Console.WriteLine("  " + c.GetType().Name + " " + c.Text); } });
+			created.WaitOne();
+			if (!wait)
+				return Form;
+			loaded.WaitOne(60000);
 			Idle();
 			return Form;
 		}
@@ -163,6 +175,30 @@ namespace PowerBlog.Tests
 			});
 			Idle();
 			return text;
+		}
+
+		/// <summary>Answers the next open or save file dialog with a full path, as a user types it and presses Open/Save.</summary>
+		public static void FileDialog(string path)
+		{
+			Form box = Dialog<Form>();
+			Ui(() =>
+			{
+				foreach (Control c in All(box))
+				{
+					if (c is ComboBox && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList)
+					{
+						c.Text = path;
+						break;
+					}
+				}
+			});
+			Press(box, Ui(() =>
+			{
+				foreach (Control c in All(box))
+					if (c is Button && c.Text == "Save")
+						return "Save";
+				return "Open";
+			}));
 		}
 
 		/// <summary>Presses the button of f with that caption (ignoring &amp;), on the UI thread.</summary>
