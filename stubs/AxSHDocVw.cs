@@ -1,6 +1,6 @@
 // Stand-in for AxSHDocVw, the ActiveX wrapper of the Internet Explorer WebBrowser control: a plain renderer that loads
-// about:blank, files and http pages (after Navigate returns, as the real control does), keeps the document, title and history, raises the navigation events
-// and shows the page's text.
+// about:blank, files and http pages (after Navigate returns, as the real control does), keeps the document, title and
+// history, raises the navigation events and shows the page's text.
 using System;
 using System.Collections;
 using System.ComponentModel;
