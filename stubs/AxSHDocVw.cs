@@ -1,6 +1,6 @@
 // Stand-in for AxSHDocVw, the ActiveX wrapper of the Internet Explorer WebBrowser control: a plain renderer that loads
-// about:blank, files and http pages (after Navigate returns, as the real control does), keeps the document, title and
-// history, raises the navigation events and shows the page's text.
+// about:blank, files and this machine's http pages (after Navigate returns, as the real control does), keeps the
+// document, title and history, raises the navigation events and shows the page's text.
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -229,6 +229,8 @@ namespace AxSHDocVw
 				return "<html><body></body></html>";
 			if (lower.StartsWith("http:") || lower.StartsWith("https:"))
 			{
+				if (!new Uri(url).IsLoopback)
+					throw new WebException("This stand-in opens web pages of this machine only.");
 				WebClient client = new WebClient();
 				client.Encoding = Encoding.UTF8;
 				return client.DownloadString(url);

@@ -8,6 +8,8 @@ if ! dpkg-query -W -f='${Status}' inn2 2>/dev/null | grep -q "ok installed"; the
 	sed -i 's/^#*domain:.*/domain: localdomain/' /etc/news/inn.conf
 	DEBIAN_FRONTEND=noninteractive dpkg --configure -a
 fi
+# innwatch pauses the server whenever the machine's load is high; tests must not depend on the load.
+sed -i 's/^doinnwatch:.*/doinnwatch: false/' /etc/news/inn.conf
 if ! su news -s /bin/sh -c "$BIN/ctlinnd -t 5 mode" >/dev/null 2>&1; then
 	su news -s /bin/sh -c $BIN/rc.news >/dev/null 2>&1 </dev/null
 fi

@@ -595,6 +595,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			this.SetupArticleList();
 			this.PreloadTimer.Enabled = true;
 			this.ArticleList.Height = App.UserViewSettings.ArticleListHeight;
+			this.ShowPreviewPane = App.UserViewSettings.DisplayPreviewPane;
 			this.cboFilterMatchOption.Text = "all";
 			this.cboSignificanceFilter.Text = "High";
 			this.cboDateRayDateRel.Text = "Create Date";
@@ -1904,7 +1905,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 				this.FindPanel.Height = 32;
 				this.FindPanel.Visible = true;
 				this.OriginalFilter = this.Filter;
-				if ( cmdSimpleSearch.Text.StartsWith("<<") ) cmdSimpleSearch_Click(cmdSimpleSearch,new EventArgs());
+				if ( cmdFindAdvanced.Text.StartsWith("<<") ) cmdFindAdvanced_Click(cmdFindAdvanced,new EventArgs());
 			}
 			this.FindPanel.Focus();
 			if ( this.FindPanel.Height == 32 ) {

@@ -149,9 +149,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 		}
 
 		static public void OpenExternalBrowser(string URL) {
-			// The URL is handed to explorer.exe with a "url:" prefix, and this does not wait for
-			// it.
-			Process p = System.Diagnostics.Process.Start("explorer.exe", "url:" + URL);
+			// The URL is handed to the system's opener, and this does not wait for it.
+			Process p = System.Diagnostics.Process.Start("xdg-open", URL);
 		}
 		static public void OpenExternalBrowser() { App.OpenExternalBrowser("http://www.blogclient.example/"); }
 
@@ -592,6 +591,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 		#endregion
 
 		static public void OpenNewsgroup(string url) {
+			// The group's host is the setting POWERBLOG_NEWS_HOST (default 127.0.0.1).
+			url = System.Text.RegularExpressions.Regex.Replace(url, "//[^/]*/", "//" + (Environment.GetEnvironmentVariable("POWERBLOG_NEWS_HOST") ?? "127.0.0.1") + "/");
 			if (MessageBox.Show("If you have a newsreader on your system, clicking OK will open the URL. Otherwise, clicking Cancel will open a simple read-only NNTP newsgroup reader within PowerBlog." , "Open External Newsreader?" , MessageBoxButtons.OKCancel , MessageBoxIcon.Question) == DialogResult.OK) {
 				OpenExternalBrowser(url);
 			} else {

@@ -452,7 +452,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			sb.Blog = plop.OwnerBlog;
 			sb.Article = this.Article;
 			sb.ShowScript = showArticleUIScript;
-			sb.SaveScript = showArticleUIScript;
+			sb.SaveScript = plop.Scripts["SaveArticleUI"];
 		}
 
 #pragma warning disable
@@ -460,8 +460,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		public		ArticleEditor()
 		{
 			InitializeComponent();
-			// "Default Font" is the first entry, followed by every system font name.
-			this.cboFont.Items.Add("Default Font");
+			// "[Default Font]" is the first entry, followed by every system font name.
+			this.cboFont.Items.Add("[Default Font]");
 			for(int i=0; i<App.SystemFonts.Length; i++)
 			{
 				System.Drawing.FontFamily fam = (FontFamily)App.SystemFonts.GetValue(i);
@@ -2071,6 +2071,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		#endregion
 		private void cmdAuthor_MouseLeave(object sender, System.EventArgs e)
 		{
+			// Mono also raises a leave as the button appears under the pointer.
+			if(cmdAuthor.ClientRectangle.Contains(cmdAuthor.PointToClient(Cursor.Position))) return;
 			this.bCmdAuthorMouseDown = false;
 			cmdAuthor.Hide();
 			cmdAuthorTimer.Enabled = false;
@@ -2148,7 +2150,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		/// simple page with the title and body.
 		/// </summary>
 		public void EditorMenuFileExport_Click(object sender, System.EventArgs e) {
-			MessageBox.Show("File->Export");
 			SaveFileDialog sf = new SaveFileDialog();
 			sf.AddExtension = false;
 			sf.CheckFileExists = false;
@@ -2347,7 +2348,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			{
 				Article.Title = this.txtTitle.Text;
 
-				Article.Author = Author;
+				Article.Author = this.txtAuthor.Text;
 				Article.AuthorEmail = AuthorEmail;
 				Article.AuthorNickname = AuthorNickname;
 				Article.AuthorUrl = AuthorUrl;
@@ -2397,7 +2398,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 							break;
 						}
 					}
-					sb.ExecScript(sb.SaveScript);
+					if (sb.SaveScript != null) sb.ExecScript(sb.SaveScript);
 				}
 			}
 			catch(Exception ex)
@@ -2482,7 +2483,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// Keeps the editor Id in step when the article id changes.
 			if(e.Name=="id")
 			{
-				Id = e.NewValue;
+				Id = Article.OwnerBlog.Id + "_" + e.NewValue + "_EDITOR";
 				App.Log("Article \"" + Article.Title + "\" ID changed from " + e.OldValue + " to " + e.NewValue + ".", Galvirel.Applications.PowerBlog.BlogObjects.Util.LogLevel.Debug);
 			}
 		}

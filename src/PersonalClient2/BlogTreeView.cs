@@ -721,7 +721,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// The file name follows the name only when the file exists. For example,
 			// "C:\blogs\my.blog" shows as "Name [my.blog]".
 			if(blog.SourceFile != "" && File.Exists(blog.SourceFile)) 
-				node.Text = blogName + " [" + blog.SourceFile.Substring(blog.SourceFile.LastIndexOf("\\") + 1) + "]";
+				node.Text = blogName + " [" + Path.GetFileName(blog.SourceFile) + "]";
 			else
 				node.Text = blogName;
 		}

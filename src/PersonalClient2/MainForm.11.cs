@@ -149,7 +149,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				mnuItem.Enabled = viewable;
 
 				mnuItem = MenuCmdByName(new string[] { "Blog", "Enabled" });
-				mnuItem.Enabled = bg.PublishEnabled;
+				mnuItem.Checked = bg.PublishEnabled;
 
 				mnuItem = MenuCmdByName(new string[] { "Blog", "Primary" });
 				mnuItem.Checked = (bg == BlogTree.PrimaryBlog);
@@ -385,7 +385,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 							Control cc5 = DocList.SelectedTab.Control;
 							if (cc5 != null)
 							{
-								if (cc5.GetType() == typeof(BlogBrowser) || SelectedControl.GetType() == typeof(Controls.WebBrowser))
+								if (cc5.GetType() == typeof(BlogBrowser) || cc5.GetType() == typeof(Controls.WebBrowser))
 									btn.Enabled = true;
 								else
 									btn.Enabled = false;
@@ -471,6 +471,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 		private void WebsContextMenu_Remove_Click(object sender, EventArgs e)
 		{
+			WebSites.Remove(WebTree.SelectedNode.Tag.ToString());
 			WebTree.SelectedNode.Remove();
 		}
 
@@ -687,7 +688,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					// space are ignored.
 					node = WebTree.GetNodeAt(e.X, e.Y);
 					if (node != null)
+					{
+						WebTree.SelectedNode = node;
 						WebsContextMenu.Show(((Control)(sender)), new Point(e.X, e.Y));
+					}
 				}
 
 }
@@ -701,7 +705,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				{
 					node = RssTree.GetNodeAt(e.X, e.Y);
 					if (node != null)
+					{
+						RssTree.SelectedNode = node;
 						RssContextMenu.Show(((Control)(sender)), new Point(e.X, e.Y));
+					}
 				}
 				else if (e.Button == MouseButtons.Left)
 					RssTree_DoubleClick(sender, new EventArgs());
@@ -744,7 +751,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				{
 					node = NntpTree.GetNodeAt(e.X, e.Y);
 					if (node != null)
+					{
+						NntpTree.SelectedNode = node;
 						NewsgroupContextMenu.Show(((Control)(sender)), new Point(e.X, e.Y));
+					}
 				}
 				else if (e.Button == MouseButtons.Left)
 					NntpTree_DoubleClick(sender, new EventArgs());

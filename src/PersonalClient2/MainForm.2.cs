@@ -1066,7 +1066,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			this.Name = "MainForm";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			this.Text = "PowerBlog";
-			this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
+			this.WindowState = System.Windows.Forms.FormWindowState.Normal;
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.MainForm_Closing);
 			this.Load += new System.EventHandler(this.MainForm_Load);
 			this.Closed += new System.EventHandler(this.MainForm_Closed);

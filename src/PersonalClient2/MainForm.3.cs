@@ -808,6 +808,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
         // Makes this plop its owner blog's default, which the blog-level publish and import
         // commands use.
         thisPlop.OwnerBlog.DefaultPlop = thisPlop;
+        UpdateView();
       }
     }
 

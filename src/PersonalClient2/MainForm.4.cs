@@ -303,6 +303,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 
 			bool lost_focus = false;
+            // The active control is captured before the log takes focus, so focus can be handed
+            // back to it when FocusLogWindow moved focus to the log tab.
+            Control tc = ActiveControl;
 
 			if (App.UserViewSettings.FocusLogWindow & LogTab.Visible == true)
 			{
@@ -340,9 +343,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			{
 				if (LogFileWriter == null)
 				{
-					// The log file is opened lazily on the first message written while LogToFile
-					// is on; the header lines are written once per writer, and each entry is
-					// flushed at once so the file stays current while the form runs.
+					// The writer is made on the first message written while LogToFile is on (the
+					// file too, if LogToFile was off at start); the header lines are written once
+					// per writer, and each entry is flushed at once so the file stays current.
+					if (LogFile == null) LogFile = File.Open(App.AppDir + @"\PowerBlog.log", FileMode.Create, FileAccess.Write);
 					LogFileWriter = new StreamWriter(LogFile);
 					LogFileWriter.WriteLine(Application.ProductName + " " + Application.ProductVersion + " Log File created on " + DateTime.Now.ToString());
 					LogFileWriter.WriteLine("_____________________________________________________________________\r\n");
@@ -351,9 +355,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				LogFileWriter.WriteLine(Text);
 				LogFileWriter.Flush();
 			}
-            // The active control is captured before the log box is scrolled, so focus can be
-            // handed back to it only when FocusLogWindow moved focus to the log tab.
-            Control tc = ActiveControl;
             txtLog.SelectionLength = 0;
 			txtLog.SelectionStart = txtLog.Text.Length;
 			txtLog.ScrollToCaret();
@@ -463,6 +464,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 			RaiseLoadStatusUpdate("Loading", 60);
         
+			ConfigToolbar();
 			ConfigMenu();
 			AddMouseMoveEventHandlers(); 
 			RaiseLoadStatusUpdate("Retrieving Font List", 65);
@@ -475,7 +477,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			RaiseLoadStatusUpdate("Setting up view", 80);
 			MainToolbar_Resize(this, new EventArgs());
 			DocList.Appearance =  Crownwood.Magic.Controls.TabControl.VisualAppearance.MultiDocument;
-			ConfigToolbar();
 			
 
 			Log("PowerBlog Personal Client 2\r\nThe Essential Weblog Publishing Client\r\n");

@@ -54,6 +54,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			Plop.PublishResultsEventHandler plop_PublishBlogStopped = new Plop.PublishResultsEventHandler(Plop_PublishBlogStopped);
 			plop.PublishBlogStopped += plop_PublishBlogStopped;
 			this.QueueEventHandlers.Add(qitemId + "_PublishBlogStopped", plop_PublishBlogStopped);
+
+			CredentialsRequestedEventHandler plop_CredentialsRequested = new CredentialsRequestedEventHandler(Plop_CredentialsRequested);
+			plop.CredentialsRequested += plop_CredentialsRequested;
+			this.QueueEventHandlers.Add(qitemId + "_CredentialsRequested", plop_CredentialsRequested);
 		} // method WirePlopPublishBlog
 
 		private void UnwirePlopPublishBlog(PublishQueueItem qitem)
@@ -256,6 +260,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			
 			EventHandler article_PublishStarted = new EventHandler(Article_PublishStarted);
 			article.PublishStarted += article_PublishStarted;
+			this.QueueEventHandlers.Add(qitemId + "_PublishStarted", article_PublishStarted);
 
 			StatusUpdateEventHandler article_PublishProgress = new StatusUpdateEventHandler(Article_PublishProgress);
 			article.PublishProgress += article_PublishProgress;

@@ -189,10 +189,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						if(bb.Blog == LoadedBlogs[j])
 						{
 							CloseDocListPage(i);
-							// Setting i to the page count ends the outer loop after the first
-							// matching tab is closed. Closing a page shifts the tab indices, so
-							// the loop does not carry on with stale positions.
-							i=DocList.TabPages.Count;
+							// Closing a page shifts the later tabs down by one, so i steps back.
+							i--;
 							break;
 						}
 					}
@@ -270,7 +268,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			Uri x = new Uri("news://news.blogsite.example/blog.discussion");
 			try
 			{
-				x = new Uri(w);
+				x = new Uri(w.Replace("news://", "nntp://"));
 				string host = x.Host;
 				int port = x.Port;
 				string newsgroup = x.AbsolutePath.Replace("/", "");

@@ -58,6 +58,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                 string webUrl = (string)webs.GetValue(i);
                 TreeNode webSite = CreateWebSiteNode(webUrl, webUrl);
                 webSite.Tag = webUrl;
+                WebSites.Add(webUrl, webUrl);
                 WebTree.Nodes.Add(webSite);
             }
             foreach(string rssUrl in this.UserConfig.DefaultRssSubscriptions)
@@ -434,7 +435,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			NewsgroupsTab.Selected = true;
 
 			Blog newBlog = new Blog();
-			newBlog.Name = new Uri(url).AbsolutePath.Replace("/", "");
+			newBlog.Name = new Uri(url.Replace("news://", "nntp://")).AbsolutePath.Replace("/", "");
 			int index = -1;
 			for (int i = 0; i < NntpBlogs.Count; i++)
 			{
@@ -442,7 +443,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				{
 					if (NntpBlogs[i].Plops[j].Type == "NntpSubscription")
 					{
-						string groupUrl = new Uri(NntpBlogs[i].Plops[j].Url).AbsolutePath.Replace("/", "");
+						string groupUrl = new Uri(NntpBlogs[i].Plops[j].Url.Replace("news://", "nntp://")).AbsolutePath.Replace("/", "");
 						if (groupUrl == newBlog.Name)
 						{
 							index = i;
@@ -455,10 +456,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					break;
 				}
 			}
-			// An existing subscription to the group is shown, but a new blog is still created and
-			// subscribed below.
 			if (index > -1)
-				OpenBlog(NntpBlogs[index], true, true);
+				return OpenBlog(NntpBlogs[index], true, true);
 			Plop sub = newBlog.CreatePlop("NntpSubscription");
 			sub.Url = url;
 			sub.SynchronizeOnLoad = true;
@@ -727,7 +726,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                     }
                     else
                     {
-                        art.OwnerBlog.RemoveRemotePost(art, true, false);
+                        art.OwnerBlog.RemoveRemotePost(art, true, art.Deleted);
+                        if (!art.Deleted)
+                            art.Deleted = true;
                     }
                     
 

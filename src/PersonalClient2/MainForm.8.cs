@@ -164,10 +164,11 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			// Handled stops a second delete prompt when more than one listener receives the
 			// request. The editor is closed only after the user confirms the delete.
-			if (!e.Handled && QueryDeleteArticle(((ArticleEditor)sender).Article, (Form)sender))
+			if (!e.Handled)
 			{
 				e.Handled = true;
-				CloseArticleEditor((ArticleEditor)sender);
+				if (QueryDeleteArticle(((ArticleEditor)sender).Article, (Form)sender))
+					CloseArticleEditor((ArticleEditor)sender);
 			}
 		}
 
@@ -523,7 +524,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 							for (int i = 0; i < LoadedBlogs.Count; i++)
 								if (LoadedBlogs[i] == ((BlogBrowser)SelectedControl).Blog)
 								{
-									BlogTree.Focus();
 									BlogTree.SelectBlogNode(LoadedBlogs[i]);
 									break;
 								}
@@ -593,8 +593,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					((WebBrowser)ctl).Browser.Stop();
 				if (t == typeof(BlogBrowser))
 					((BlogBrowser)ctl).CancelLoad();
-				DocList.SelectedIndex = i;
-				CloseDocListPage(i);
 			}
 
 			//save settings

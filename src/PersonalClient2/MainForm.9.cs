@@ -405,9 +405,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 
 		private void Blog_PlopSynchronizeProgress(object sender, StatusUpdateEventArgs e) {
 			Plop P = null;
-			// The last Plop in the context objects wins, and only the exact Plop type matches;
-			// derived plops are ignored here.
-			for (int i = 0; i < e.ContextObjects.Length; i++) if (e.ContextObjects[i].GetType() == typeof(Plop)) P = ((Plop)(e.ContextObjects.GetValue(i)));			
+			// The last Plop in the context objects wins.
+			for (int i = 0; i < e.ContextObjects.Length; i++) if (e.ContextObjects[i] is Plop) P = ((Plop)(e.ContextObjects.GetValue(i)));			
 			// Progress of zero or less is logged without a percentage.
 			if (e.Progress > 0) {
 				if (P != null) {

@@ -506,8 +506,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		}
 
 		/// <summary>
-		/// Both deleted and undeleted articles are searched; an article matches if any sub-filter
-		/// finds the text in its body.
+		/// Both deleted and undeleted articles are searched; an article matches if the text is in
+		/// its body or its title.
 		/// </summary>
 		public ArticleFilter GetFilter()
 		{
@@ -521,7 +521,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			ArticleFilter SubFilter2 = new ArticleFilter();
 			SubFilter2.ShowDeleted = true;
 			SubFilter2.ShowUndeleted = true;
-			SubFilter2.RequireContains.Add("BodyText", cboFind.Text);
+			SubFilter2.RequireContains.Add("Title", cboFind.Text);
 
 			Filter.ShowDeleted = true;
 			Filter.ShowUndeleted = true;
@@ -586,7 +586,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				{
 					while(ArticleIndex < MainForm.LoadedBlogs[BlogIndex].Articles.Count)
 					{
+						CurrentArticle = MainForm.LoadedBlogs[BlogIndex].Articles[ArticleIndex];
 						ArticleIndex++;
+						if(CurrentArticle != null && Filter.Match(CurrentArticle)) return CurrentArticle;
 					}
 
 					ArticleIndex = 0;
@@ -691,7 +693,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if(MainForm.SelectedArticle != null && GetFilter().Match(MainForm.SelectedArticle) == true)
 			{
 				ReplaceText(MainForm.SelectedArticle);
-				FindNext();
+				MainForm.SelectedArticle = FindNext();
 			}
 			else
 			{

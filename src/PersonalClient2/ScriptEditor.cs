@@ -936,6 +936,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						if (cs != null)
 						{
 							cboType.Text = cs.Language;
+							Editor.ReadOnly = false;
 							Editor.Text = cs.Value;
 							cmdRemove.Enabled = !cs.Locked;
 							cmdDownload.Enabled = cs.Remote;
@@ -1301,7 +1302,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		public void SetScriptsFromBlogNode(XmlNode blogNode)
 		{
 			Blog blog				= new Blog(blogNode);
-			XmlNode plopNode		= blogNode.SelectSingleNode("/plop[@plopId=\"" + blog.DefaultPlop.Id + "\"]");
+			XmlNode plopNode		= blogNode.SelectSingleNode(".//plop[@plopId=\"" + blog.DefaultPlop.Id + "\"]");
 			SetScriptsFromPlopNode(plopNode);
 		}
 
@@ -1316,7 +1317,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// Imported scripts are merged into sL, then CheckBrackets brings the list's bracket
 			// markers back in line with the merged values.
 			for (int c=0; c<pSL.Count; c++)
+			{
+				if (sL[((Script)pSL[c]).Id] == null) ItemList.Items.Add(((Script)pSL[c]).Id);
 				sL.AddOrUpdate((Script)pSL[c]);
+			}
 
 			CheckBrackets();
 
@@ -1462,7 +1466,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				if (res == DialogResult.Cancel)
 					e.Cancel	= true;
 				else if (res == DialogResult.Yes)
-					SaveScripts();
+				{ ItemList_SelectedIndexChanged(null, null); SaveScripts(); }
 			}
 		}
 

@@ -874,6 +874,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if (p != null)
 			{
 				this.cboType.Text = p.Language;
+				this.Editor.ReadOnly = false;
 				this.Editor.Text = p.Value;
 				prevSelected = ItemList.SelectedItem;
 				cmdRemove.Enabled = !p.Locked;
@@ -1252,7 +1253,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		public void SetTemplatesFromBlogNode(XmlNode blogNode)
 		{
 			Blog b = new Blog(blogNode);
-			XmlNode plopNode = blogNode.SelectSingleNode("/plop[@plopId=\"" + b.DefaultPlop.Id + "\"]");
+			XmlNode plopNode = blogNode.SelectSingleNode(".//plop[@plopId=\"" + b.DefaultPlop.Id + "\"]");
 			SetTemplatesFromPlopNode(plopNode);
 		}
 
@@ -1268,9 +1269,12 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			PlopTemplateList tmpl = new PlopTemplateList(templatesNode);
 			// loop through all templates
 			for (int i = 0; i < tmpl.Count; i++)
+			{
 				// if current Collection contains it, overwrite it
 				// if it doesn't exist, add it
+				if (tL[tmpl[i].Id] == null) ItemList.Items.Add(tmpl[i].Id);
 				tL.AddOrUpdate(tmpl[i]);
+			}
 			// Bracketing here depends only on Value, not on SourceFile.
 			CheckBrackets();
 			// if selected an existing one, set the content for user
@@ -1400,15 +1404,15 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			if (this.Dirty)
 			{
-				// Yes saves tL as it stands. Unlike cmdSave_Click, the open editor text is not
-				// written back first, and an exception from SaveTemplates leaves this handler.
+				// Yes writes the open editor text back and saves, as cmdSave_Click does. An
+				// exception from SaveTemplates leaves this handler.
 				DialogResult dr = MessageBox.Show(this, "Save changes to templates?", "Save changes?", 
 					MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
 
 				if (dr == DialogResult.Cancel)
 					e.Cancel = true;
 				else if (dr == DialogResult.Yes)
-					SaveTemplates();
+				{ this.ItemList_SelectedIndexChanged(null, null); SaveTemplates(); }
 						
 			}
 		}

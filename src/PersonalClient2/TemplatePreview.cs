@@ -225,7 +225,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					string sHTML = Template.Value;
 				
 					if (Template.SourceFile.Trim() != "")
-						sHTML = Util.StringFromURL(sHTML);
+						sHTML = Util.StringFromURL(Template.SourceFile);
 
 					body.innerHTML = sHTML;
 				}
@@ -249,7 +249,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					string sHTML = Template.Value;
 				
 					if (Template.SourceFile.Trim() != "")
-						sHTML = Util.StringFromURL(sHTML);
+						sHTML = Util.StringFromURL(Template.SourceFile);
 
 					//Get a sample of five articles.
 					ArticleSelection sample = new ArticleSelection(Plop.OwnerBlog.Articles.ToTruncatedArray(5));

@@ -64,9 +64,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		}
 		public string sUrl = "";
 		/// <summary>
-		/// Only Cancel_Click sets this, so closing the window any other way leaves it false.
+		/// Only OK_Click clears this, so closing the window any other way counts as cancel.
 		/// </summary>
-		public bool Cancel = false;
+		public bool Cancel = true;
 		/// <summary>
 		/// Guards against re-entry. Each handler below changes radio buttons and text boxes, which
 		/// fires CheckedChanged and TextChanged again. While this is set, those nested events do
@@ -402,6 +402,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 		private void OK_Click()
 		{
+			Cancel = false;
 			if (rdoFile.Checked)
 				this.Url = App.FileUrlEncode(txtFileUrl.Text);
 			else if (rdoNet.Checked)

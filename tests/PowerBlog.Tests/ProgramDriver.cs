@@ -42,11 +42,14 @@ namespace PowerBlog.Tests
 		{
 			if (Form != null && !Ui(() => Form.IsDisposed))
 				return Form;
+			if (Form != null && Field<FileStream>(Form, "LogFile") != null)
+				Field<FileStream>(Form, "LogFile").Close(); // as the ending process would
 			if (invoker == null)
 			{
 				Directory.CreateDirectory(Dir);
 				services = StartScript("services.py", "0.0.0.0 http://127.0.0.1/download " + Path.Combine(Dir, "bugs"));
-				AppDomain.CurrentDomain.ProcessExit += (s, e) => services.Kill();
+				// The service ends with the test process (vstest does not run ProcessExit handlers).
+				Process.Start("sh", "-c \"while kill -0 " + Process.GetCurrentProcess().Id + "; do sleep 1; done; kill " + services.Id + "\"");
 				ManualResetEvent ready = new ManualResetEvent(false);
 				Thread t = new Thread(() =>
 				{
@@ -171,6 +174,10 @@ namespace PowerBlog.Tests
 					if (c is Label)
 						text += c.Text + "\n";
 				}
+				// Mono's message box draws its text itself
+				FieldInfo m = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				if (m != null)
+					text += m.GetValue(box) + "\n";
 				Press(box, button);
 			});
 			Idle();

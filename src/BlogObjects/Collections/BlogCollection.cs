@@ -46,6 +46,7 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Collections
 
 		public int Add(Blog blog)
 		{
+			if (blog == null) throw new ArgumentNullException("blog");
 			list.Add(blog);
 			OnChanged();
 			return list.Count - 1;

@@ -4,7 +4,9 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Publishing
 	using System.Collections;
 	using System.Text.RegularExpressions;
 	using System.Web;
+	using System.Windows.Forms;
 	using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
+	using Galvirel.Applications.PowerBlog.BlogObjects.Publishing.WinForms;
 
 	/// <summary>
 	/// Publishes to a weblog server through the Blogger API 1.0 over XML-RPC (Url = endpoint, Settings["blogId"]).
@@ -29,6 +31,21 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Publishing
 		public override string[] SupportedTemplateLanguages
 		{
 			get { return new string[] { "blogger" }; }
+		}
+
+		public override bool UsesConfigUI
+		{
+			get { return true; }
+		}
+
+		public override IPlopConfigForm ConfigForm
+		{
+			get { return new BloggerXmlRpcConfig(this); }
+		}
+
+		public override DialogResult ShowConfigUI(bool modal, IWin32Window owner)
+		{
+			return BloggerXmlRpcConfig.ShowDialog(this, owner);
 		}
 
 		protected override void InitializeDefaults()

@@ -225,6 +225,13 @@ namespace Galvirel.DHTMLTextBox
 			Done(Math.Min(rtbView.SelectionStart, D.Length), 0);
 		}
 
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			// Mono drops the formatting set before the control is created.
+			Show(0, 0);
+		}
+
 		protected override void OnGotFocus(EventArgs e)
 		{
 			base.OnGotFocus(e);
