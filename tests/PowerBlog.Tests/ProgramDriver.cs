@@ -79,6 +79,8 @@ namespace PowerBlog.Tests
 				splash.Show();
 				splash.Refresh();
 				XmlDocument settings = (XmlDocument)App.GetEmbeddedResource("Resources/Debug/environment.config");
+				if (Form != null)
+					App.PublishQueue = new Galvirel.Applications.PowerBlog.BlogObjects.Publishing.PublishQueue(); // a new process has a fresh queue
 				App.fMainForm = new MainForm();
 				App.fMainForm.LoadStatusUpdate += new LoadStatusUpdateEventHandler(splash.UpdateLoadStatus);
 				App.fMainForm.Load += (s, e) => { splash.Close(); loaded.Set(); };

@@ -315,6 +315,7 @@ namespace PowerBlog.Tests
 		{
 			MainForm form = D.Start();
 			int n = D.Ui(() => Docs(form).TabPages.Count);
+			D.Ui(() => form.Log("Before the bug"));
 			D.Click("&Help", "Report a Bug");
 			BugReport br = D.Dialog<BugReport>();
 			D.Ui(() =>
@@ -337,7 +338,7 @@ namespace PowerBlog.Tests
 			Assert.StartsWith(services + "bugs/", D.Ui(() => wb.CurrentUrl));
 			string report = Path.Combine(D.Dir, "bugs", D.Ui(() => wb.CurrentUrl).Substring(services.Length + 5));
 			Assert.Contains("\"shortDesc\": \"Crash on save\"", File.ReadAllText(report + ".json"));
-			Assert.Contains("PowerBlog Personal Client", File.ReadAllText(report + ".json"));
+			Assert.Contains("Before the bug", File.ReadAllText(report + ".json"));
 			Assert.True(File.Exists(report + ".png"));
 			CloseTabs(form, n);
 			Assert.Empty(D.Errors);
