@@ -195,11 +195,9 @@ namespace PowerBlog.Tests
 			D.Click("&Plop", "Primary");
 			Assert.Equal("PB", D.Ui(() => form.LoadedBlogs[form.LoadedBlogs.Count - 2].DefaultPlop.Name));
 			Assert.True(D.Ui(() => D.Menu("&Plop", "Primary").Checked));
-			// a session ends and the next one starts (the save at exit and the restore at start, without
-			// a second main window in this process, which App.PublishQueue would still report to)
-			D.Ui(() => form.SaveUserDefaults());
-			Leave(form);
-			D.Ui(() => form.LoadUserDefaults());
+			// the session ends and the next one starts
+			D.Click("&File", "E&xit");
+			form = D.Start();
 			Assert.Contains("|Plopped|Q(b)|", Nodes(form));
 			Assert.Equal("PB", D.Ui(() => form.LoadedBlogs[form.LoadedBlogs.Count - 2].DefaultPlop.Name));
 			Assert.Empty(D.Errors);
