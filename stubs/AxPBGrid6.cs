@@ -92,11 +92,11 @@ namespace AxPBGrid6
 		}
 	}
 
-	public class __PBGrid_MouseUpEvent
+	public class __PBGrid_MouseEvent
 	{
 		public short button, shift;
 		public float x, y;
-		public __PBGrid_MouseUpEvent(short button, short shift, float x, float y)
+		public __PBGrid_MouseEvent(short button, short shift, float x, float y)
 		{
 			this.button = button;
 			this.shift = shift;
@@ -105,42 +105,31 @@ namespace AxPBGrid6
 		}
 	}
 
-	public class __PBGrid_MouseMoveEvent
+	public class __PBGrid_MouseUpEvent : __PBGrid_MouseEvent
 	{
-		public short button, shift;
-		public float x, y;
-		public __PBGrid_MouseMoveEvent(short button, short shift, float x, float y)
+		public __PBGrid_MouseUpEvent(short button, short shift, float x, float y) : base(button, shift, x, y)
 		{
-			this.button = button;
-			this.shift = shift;
-			this.x = x;
-			this.y = y;
 		}
 	}
 
-	public class __PBGrid_MouseDownEvent
+	public class __PBGrid_MouseMoveEvent : __PBGrid_MouseEvent
 	{
-		public short button, shift;
-		public float x, y;
-		public __PBGrid_MouseDownEvent(short button, short shift, float x, float y)
+		public __PBGrid_MouseMoveEvent(short button, short shift, float x, float y) : base(button, shift, x, y)
 		{
-			this.button = button;
-			this.shift = shift;
-			this.x = x;
-			this.y = y;
 		}
 	}
 
-	public class __PBGrid_AfterMouseDownEvent
+	public class __PBGrid_MouseDownEvent : __PBGrid_MouseEvent
 	{
-		public short button, shift;
-		public float x, y;
-		public __PBGrid_AfterMouseDownEvent(short button, short shift, float x, float y)
+		public __PBGrid_MouseDownEvent(short button, short shift, float x, float y) : base(button, shift, x, y)
 		{
-			this.button = button;
-			this.shift = shift;
-			this.x = x;
-			this.y = y;
+		}
+	}
+
+	public class __PBGrid_AfterMouseDownEvent : __PBGrid_MouseEvent
+	{
+		public __PBGrid_AfterMouseDownEvent(short button, short shift, float x, float y) : base(button, shift, x, y)
+		{
 		}
 	}
 
