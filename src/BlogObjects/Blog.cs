@@ -116,7 +116,6 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects
 		public string AuthorEmail { get { return Get("authorEmail"); } set { Set("authorEmail", value, "AuthorEmail"); } }
 		public string AuthorNickname { get { return Get("authorNickname"); } set { Set("authorNickname", value, "AuthorNickname"); } }
 		public string AuthorUrl { get { return Get("authorUrl"); } set { Set("authorUrl", value, "AuthorUrl"); } }
-		public XmlNode BlogNode { get { return root; } }
 		public ArticleCollection Articles { get { return articleCollection; } }
 		public PlopList Plops { get { return plops; } }
 		public bool Dirty { get { return dirty; } set { dirty = value; } }

@@ -69,11 +69,6 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Collections
 			OnChanged();
 		}
 
-		public bool Contains(Blog blog)
-		{
-			return list.Contains(blog);
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return list.ToArray().GetEnumerator();

@@ -143,10 +143,5 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Collections
 		{
 			script.Node = Store(script.Node, true);
 		}
-
-		public void Remove(Script script)
-		{
-			RemoveNode(script.Node);
-		}
 	}
 }

@@ -34,8 +34,6 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Publishing
 			this.settings = settings;
 		}
 
-		public string EncodedValue { get { return settings["password"]; } }
-
 		public string DecodedValue
 		{
 			get
