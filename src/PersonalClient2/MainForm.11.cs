@@ -297,6 +297,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					case "Publish":
 						if (bg != null)
 							btn.Enabled = bg.PublishEnabled;
+						else
+							btn.Enabled = false;
 						break;
 
 					case "Up":
@@ -402,12 +404,14 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						{
 							Control cc6 = DocList.SelectedTab.Control;
 							// Stop reflects activity in the visible tab: a busy web browser, or a
-							// BlogBrowser that is still loading.
-							Type t6 = cc6.GetType();
+							// BlogBrowser that is still loading; any other tab has nothing to stop.
+							Type t6 = (cc6 != null) ? cc6.GetType() : null;
 							if (t6 == typeof(Controls.WebBrowser))
 								btn.Enabled = ((Controls.WebBrowser)cc6).Browser.Busy;
 							else if (t6 == typeof(BlogBrowser))
 								btn.Enabled = ((BlogBrowser)cc6).Loading;
+							else
+								btn.Enabled = false;
 						}
 						else
 							btn.Enabled = false;
@@ -456,7 +460,11 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		private void Browser_ProgressChange(object sender, AxSHDocVw.DWebBrowserEvents2_ProgressChangeEvent e)
 		{
 			// The percentage is progress scaled to 0–100. For example, 512 of 2048 gives 25.
-			Progress = (short)((double)e.progress / (double)e.progressMax * 100d);
+			// A zero maximum or the negative progress sent when navigation ends gives 0.
+			if (e.progressMax > 0 && e.progress > 0)
+				Progress = (short)((double)e.progress / (double)e.progressMax * 100d);
+			else
+				Progress = 0;
 			UpdateView();
 		}
 
@@ -528,7 +536,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				TreeNode node;
 
 				node = RssTree.SelectedNode;
-				if (node == null)
+				if (node == null || node.Tag == null)
 					return ;
 
 				var id = node.Tag.ToString();
@@ -602,7 +610,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			Blog blog;
 
 			node = RssTree.SelectedNode;
-			if (node == null)
+			if (node == null || node.Tag == null)
 				return;
 
 			var id = node.Tag.ToString();

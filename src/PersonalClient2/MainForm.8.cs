@@ -368,8 +368,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					break;
 
 				case "Synchronize":
-					Control ctl = DocList.SelectedTab.Control;
-					if (ctl.GetType() == typeof(BlogBrowser))
+					Control ctl = SelectedTabControl;
+					if (ctl != null && ctl.GetType() == typeof(BlogBrowser))
 					{
 						SynchronizeBlog(((BlogBrowser)ctl).Blog);
 					}
@@ -378,10 +378,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					break;
 
 				case "Refresh":
-					ctl = DocList.SelectedTab.Control;
-					if (ctl.GetType() == typeof(BlogBrowser))
+					ctl = SelectedTabControl;
+					if (ctl != null && ctl.GetType() == typeof(BlogBrowser))
 						((BlogBrowser)ctl).ResetArticleList();
-					else if (ctl.GetType() == typeof(WebBrowser))
+					else if (ctl != null && ctl.GetType() == typeof(WebBrowser))
 					{
 						object locationOrNull = null;
 						((WebBrowser)ctl).Browser.Refresh2(ref locationOrNull);

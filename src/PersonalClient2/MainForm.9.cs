@@ -134,13 +134,13 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 					if (this.SelectedBlogBrowser != null) {
 						if (this.SelectedBlogBrowser.Blog == BlogTree.BlogFromNode(n)) {
 							ArticleFilter Af = this.SelectedBlogBrowser.Filter;
-							// This filter is never given the "all deleted" description, so the
-							// comparison always fails and a new filter is applied each time this
-							// node is selected.
+							// As above, the "all deleted" filter is only rebuilt when a different
+							// one is in place.
 							if (Af.Description != "all deleted") {
 								Af = new ArticleFilter();
 								Af.ShowDeleted = true;
 								Af.ShowUndeleted = false;
+								Af.Description = "all deleted";
 								this.SelectedBlogBrowser.Filter = Af;
 							}
 							this.SelectedBlogBrowser.CurrentView = BlogBrowser.BlogBrowserView.Article;
@@ -148,13 +148,12 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 							C = true;
 						}
 					}
-					// C is only reported for the deleted-articles branch; in the articles branch
-					// it is set but never shown.
-					if (C)
-						MessageBox.Show(this
-							, "Error: Couldn't match up selected blog with visible blog. BlogTree_DoubleClick"
-							, "Error! Report me!");
 				}
+				// A mismatch from either branch is reported.
+				if (C)
+					MessageBox.Show(this
+						, "Error: Couldn't match up selected blog with visible blog. BlogTree_DoubleClick"
+						, "Error! Report me!");
 				// Any exception while selecting is swallowed, so a failure here leaves the view
 				// unchanged without notice.
 				this.UpdateView();
