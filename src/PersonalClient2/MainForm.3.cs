@@ -242,26 +242,29 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
             i++;
           }
 
+        // The icon replaced below is released once the panel holds the new one.
+        Icon oldIcon = StatusImagePanel.Icon;
         switch( CurrentStatus )
         {
           case StatusType.PublishingBlog:
             // The PublishingBlog icon alternates on each tick between the image at the enum's
             // index and the one 24 entries later. StatusIconToggle flips every time it is read, so
             // each call gives the other frame.
-            StatusImagePanel.Icon = Icon.FromHandle(new Bitmap(Images16.Images[((int)this.CurrentStatus)+this.StatusIconToggle*24]).GetHicon());
+            StatusImagePanel.Icon = ImageToIcon(new Bitmap(Images16.Images[((int)this.CurrentStatus)+this.StatusIconToggle*24]));
             break;
           case StatusType.SavingBlog:
             // The SavingBlog icon alternates between the image at the enum's index and the one
             // directly after it. This relies on Images16 keeping that next slot for the second
             // frame.
-            StatusImagePanel.Icon = Icon.FromHandle(new Bitmap(Images16.Images[((int)this.CurrentStatus)+this.StatusIconToggle]).GetHicon());
+            StatusImagePanel.Icon = ImageToIcon(new Bitmap(Images16.Images[((int)this.CurrentStatus)+this.StatusIconToggle]));
             break;
           default:
             // For all other statuses the icon is rebuilt only when the status text changes, which
             // avoids creating a new icon handle on every tick.
-            if (OperationStatus.Text != critterText) StatusImagePanel.Icon = Icon.FromHandle(new Bitmap(Images16.Images[(int)this.CurrentStatus]).GetHicon());
+            if (OperationStatus.Text != critterText) StatusImagePanel.Icon = ImageToIcon(new Bitmap(Images16.Images[(int)this.CurrentStatus]));
             break;
         }
+        if (oldIcon != null && oldIcon != StatusImagePanel.Icon) oldIcon.Dispose();
 
         if (OperationStatus.Text != critterText)
           OperationStatus.Text = critterText;
@@ -437,7 +440,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
       sd.FileName = curArticle.Title + ".ba";
       // The FilterIndex values used below are 1-based, in this order: 1 is the article XML, 2 is
       // the HTML.
-      sd.Filter = "Article files (*.ba)|*.ba|HTML files (*.htm,*.html)|*.htm,*.html";
+      sd.Filter = "Article files (*.ba)|*.ba|HTML files (*.htm,*.html)|*.htm;*.html";
     
       if( sd.ShowDialog() == DialogResult.Cancel )
         return;
@@ -458,10 +461,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
           case 2:
           {
             string html = Galvirel.Applications.PowerBlog.BlogObjects.Util.GenerateArticleHtml(curArticle);
-            System.IO.StreamWriter objStreamWriter;
-            objStreamWriter = System.IO.File.CreateText(sd.FileName);
-            objStreamWriter.Write(html);
-            objStreamWriter.Close();
+            using (System.IO.StreamWriter objStreamWriter = System.IO.File.CreateText(sd.FileName))
+              objStreamWriter.Write(html);
             break;
           }
         }
@@ -675,9 +676,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
     }
 
     /// <summary>
-    /// Handlers are attached only for the length of the import call and are then removed. This
-    /// stops repeated imports from stacking duplicate handlers on the same plop. If the import
-    /// throws, they stay attached.
+    /// Handlers are attached only for the length of the import call and are then removed, also
+    /// when the import throws. This stops repeated imports from stacking duplicate handlers on the
+    /// same plop.
     /// </summary>
     public void ImportRemoteTemplates(Plop plop)
     {
@@ -687,10 +688,16 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
       plop.ImportProgress += localProgress;
       DescribedEventHandler localStop = new DescribedEventHandler( Plop_ImportStopped );  
       plop.ImportStopped += localStop;
-      plop.ImportRemoteTemplates();
-      plop.ImportStarted -= localStart;
-      plop.ImportProgress -= localProgress;
-      plop.ImportStopped -= localStop;
+      try
+      {
+        plop.ImportRemoteTemplates();
+      }
+      finally
+      {
+        plop.ImportStarted -= localStart;
+        plop.ImportProgress -= localProgress;
+        plop.ImportStopped -= localStop;
+      }
     }
 
     public void MainMenuBlogEnabled_Click(object sender, System.EventArgs e)

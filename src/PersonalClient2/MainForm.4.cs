@@ -417,26 +417,35 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 			if (UserConfig.AutoUpdate)
 			{
-				var versionSvc = new VersionSvc();
-				// The update check runs synchronously during load, so a slow version service
-				// delays startup. If the user accepts the newer version, the download page opens
-				// and the form closes before any blogs are loaded.
-				if (!versionSvc.isCurrentVersion("YOUR_VERSION_SERVICE_KEY", "PowerBlog.PersonalClient.2", Application.ProductVersion))
+				// Offline, or with the version service unavailable, the check is logged as failed and
+				// loading goes on.
+				try
 				{
-					string currentVer = versionSvc.getCurrentVersion("YOUR_VERSION_SERVICE_KEY", "PowerBlog.PersonalClient.2");
-					// An empty or null version string skips the prompt. A non-empty string that is
-					// not in System.Version form throws here.
-					if (currentVer != "" && currentVer != null)
+					var versionSvc = new VersionSvc();
+					// The update check runs synchronously during load, so a slow version service
+					// delays startup. If the user accepts the newer version, the download page opens
+					// and the form closes before any blogs are loaded.
+					if (!versionSvc.isCurrentVersion("YOUR_VERSION_SERVICE_KEY", "PowerBlog.PersonalClient.2", Application.ProductVersion))
 					{
-						System.Version version = new System.Version(currentVer);
-						string currentURL = versionSvc.getCurrentDownloadURL("YOUR_VERSION_SERVICE_KEY", "PowerBlog.PersonalClient.2");
-						if (MessageBox.Show(this, "There is a newer version of PowerBlog available for download.\r\n\r\nCURRENT VERSION: " + currentVer + "\r\n\r\nINSTALLED VERSION: " + Application.ProductVersion + "\r\n\r\nDo you wish to download and install this version?", "Update Available", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+						string currentVer = versionSvc.getCurrentVersion("YOUR_VERSION_SERVICE_KEY", "PowerBlog.PersonalClient.2");
+						// An empty or null version string skips the prompt. A non-empty string that is
+						// not in System.Version form throws here and is logged by the catch below.
+						if (currentVer != "" && currentVer != null)
 						{
-							App.OpenExternalBrowser(currentURL);
-							Close();
-							return;
+							System.Version version = new System.Version(currentVer);
+							string currentURL = versionSvc.getCurrentDownloadURL("YOUR_VERSION_SERVICE_KEY", "PowerBlog.PersonalClient.2");
+							if (MessageBox.Show(this, "There is a newer version of PowerBlog available for download.\r\n\r\nCURRENT VERSION: " + currentVer + "\r\n\r\nINSTALLED VERSION: " + Application.ProductVersion + "\r\n\r\nDo you wish to download and install this version?", "Update Available", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+							{
+								App.OpenExternalBrowser(currentURL);
+								Close();
+								return;
+							}
 						}
 					}
+				}
+				catch (Exception x)
+				{
+					Log("The check for PowerBlog updates failed: " + x.Message, LogLevel.Normal, LogEventSeverity.Error);
 				}
 			}
 

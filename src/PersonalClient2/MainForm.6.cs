@@ -358,6 +358,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 							wb.Navigate(filename, true);
 							a.Title = wb.Title;
 							a.Body = ((DispHTMLDocument)wb.Document).body.innerHTML;
+							wb.Dispose();
 							break;
 					}
 				}

@@ -218,7 +218,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					{
 						// Drops anything before the first "<blog" so a page with leading text or
 						// markup can still be parsed. If "<blog" is absent IndexOf gives -1 and
-						// Substring throws, which the empty catch swallows, leaving blog null.
+						// Substring throws; the catch below hands that error to the caller.
 						blogContent = blogContent.Substring(blogContent.IndexOf("<blog"), blogContent.Length - blogContent.IndexOf("<blog"));
 						XmlDocument xmlDoc = new XmlDocument();
 						// No resolver, so external entities and DTDs in downloaded content are
@@ -232,13 +232,15 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						}
 					}
 				}
-				catch
+				catch (Exception x)
 				{
+					throw new IOException("The blog could not be loaded: " + x.Message, x);
 				}
 			}
-			// Reached with blog still null when the file is missing and the download fails or is
-			// empty. The overload below reads blog.Id while comparing against loaded blogs, so a
-			// null only passes through when no blogs are loaded yet.
+			// A missing file, a failed download or content without a blog is an error for the
+			// caller (LoadUserDefaults logs it per path); no null blog is passed on.
+			if (blog == null)
+				throw new IOException("The blog could not be loaded: no blog found.");
 			return LoadBlog(blog);
 		}
 		public Blog LoadBlog(Blog blog)
@@ -392,7 +394,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				if (this.RssBlogs[i] == blog)
 				{
 					if(showConfig) ShowPlopConfigUI(subscription);
-					if(display) this.OpenBlog(blog);
+					if(display) this.OpenBlog(blog, true, true);
 					return blog;
 				}
 			}
@@ -776,11 +778,19 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		public System.Drawing.Icon ImageToIcon (Bitmap img)
 		{
 			// GetHicon creates an unmanaged icon handle, and Icon.FromHandle does not take
-			// ownership of it, so the handle is not freed when the Icon is disposed.
+			// ownership of it; on Windows the icon is copied into one that owns its handle and the
+			// first handle is destroyed. The bitmap is released too.
 			IntPtr Hicon = img.GetHicon();
 			System.Drawing.Icon NewIcon = System.Drawing.Icon.FromHandle(Hicon);
+			if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+			{
+				NewIcon = (System.Drawing.Icon)NewIcon.Clone();
+				DestroyIcon(Hicon);
+			}
+			img.Dispose();
 			return NewIcon;
 		}
+		[System.Runtime.InteropServices.DllImport("user32.dll")] private static extern bool DestroyIcon(IntPtr hIcon);
 		public Article SelectedArticle
 		{
 			get

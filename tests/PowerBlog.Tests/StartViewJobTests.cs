@@ -125,7 +125,8 @@ namespace PowerBlog.Tests
 			Assert.Contains(site, D.Ui(() => F<TreeView>(form, "WebTree").Nodes.Cast<TreeNode>().Select(n => n.Text).ToList()));
 			string log = LogText(form);
 			Assert.StartsWith("PowerBlog Personal Client 2\r\nThe Essential Weblog Publishing Client", log.Replace("\n", "\r\n").Replace("\r\r", "\r"));
-			Assert.Contains("CRITICAL ERROR: Object reference not set to an instance of an object : file://" + gone, log);
+			Assert.Contains("CRITICAL ERROR: The blog could not be loaded: Could not find file", log);
+			Assert.Contains(Path.GetFileName(gone) + "\" : file://" + gone, log);
 			Remove(form, one, two);
 			Assert.Empty(D.Errors);
 		}
@@ -453,6 +454,11 @@ namespace PowerBlog.Tests
 				Assert.Equal("http://127.0.0.1:9/download", File.ReadAllText(opened).Trim());
 				form = D.Start(false);
 				Answer("Update Available", "No");
+				Assert.True(Until(() => form.Initialized));
+				// the version service is down: the program still loads
+				Environment.SetEnvironmentVariable("POWERBLOG_SERVICES_URL", "http://127.0.0.1:1/");
+				D.Click("&File", "E&xit");
+				form = D.Start(false);
 				Assert.True(Until(() => form.Initialized));
 			}
 			finally

@@ -149,6 +149,7 @@ namespace PowerBlog.Tests
 				Assert.Equal(feed.Title, D.Ui(() => Node(form, "RssTree", blog.Id).Text));
 				Assert.Same(blog, D.Ui(() => form.SelectedBlogBrowser.Blog));
 				Assert.Equal(2, D.Ui(() => D.Field<AxPBGrid6.AxPBGrid>(form.SelectedBlogBrowser, "ArticleList").Rows));
+				D.Ui(() => form.OpenRssBlog(blog, false, true)); // the known feed shown again
 				Assert.DoesNotContain(blog, D.Ui(() => form.LoadedBlogs).Cast<Blog>());
 				Assert.True(File.Exists(Path.Combine(App.UserDir, "Rss", blog.Id + ".blog")));
 				AddUrl(form, "RssListTab", "ViewDescAddButton3", feed.Root + "missing.xml");
