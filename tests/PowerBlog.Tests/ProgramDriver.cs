@@ -107,10 +107,22 @@ namespace PowerBlog.Tests
 			invoker.Invoke(a);
 		}
 
-		/// <summary>Queues a on the UI thread without waiting: for actions that open a modal dialog.</summary>
+		/// <summary>Queues a on the UI thread without waiting: for actions that open a modal dialog.
+		/// Mono keeps an exception of a BeginInvoke call for EndInvoke, so it is added to Errors here.</summary>
 		public static void Post(Action a)
 		{
-			invoker.BeginInvoke(a);
+			invoker.BeginInvoke((Action)(() =>
+			{
+				try
+				{
+					a();
+				}
+				catch (Exception e)
+				{
+					Errors.Add(e);
+					Console.WriteLine(e);
+				}
+			}));
 		}
 
 		/// <summary>Waits until the UI thread has handled everything queued so far.</summary>
