@@ -160,6 +160,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			}
 			set {
 				bAutoPreview = value;
+				bResetAutoPreviewCheck = false;
 				if ( Blog != null )
 					this.ResetArticleList();
 			}
@@ -423,7 +424,6 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			lock ( this ) {
 				this.Cursor = Cursors.WaitCursor;
 				this.bResettingList = true;
-				this.bResetAutoPreviewCheck = true;
                 bool bShowDeleted = filter.ShowDeleted;
 				oCurrentArticle = null;
 
@@ -641,7 +641,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			if ( e.keyCode == 13 || e.keyCode == 10 )
 				if ( App.fMainForm != null && this.SelectedArticle != null )
 					App.fMainForm.OpenArticle(this.SelectedArticle);
-				else 
+				else if ( this.SelectedArticle != null )
 					OpenArticle(this.SelectedArticle);
 		}
 
@@ -1470,7 +1470,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 				this.RemoveArticleListRow(art);
 			else
 			if ( ! bFilterPreMatch )
-				if ( bFilterPostMatch && this.GetArticleRow(art) > 0 ) {
+				if ( bFilterPostMatch && this.GetArticleRow(art) == 0 ) {
 					this.AddArticleListRow(art);
 					this.ArticleList.Sort();
 				}
@@ -1667,6 +1667,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 				ScriptEditor SE = new ScriptEditor();
 				SE.OwnerPlop = plop;
 				if ( e.Description.Trim() != "" ) SE.CurrentScript = plop.Scripts[e.Description];
+				SE.Show();
 			}
 		}
 		private void ConfigForm_ShowTemplateEditor(object sender, DescribedEventArgs e) {
@@ -1678,6 +1679,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 				TemplateEditor TE = new TemplateEditor();
 				TE.OwnerPlop = plop;
 				if ( e.Description.Trim() != "" ) TE.CurrentTemplate = plop.Templates[e.Description];
+				TE.Show();
 			}
 		}
 		private void Plop_SettingChanged( object sender , StringModifiedEventArgs e ) {

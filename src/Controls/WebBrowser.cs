@@ -104,8 +104,8 @@ namespace Galvirel.Applications.PowerBlog.Controls
 		}
 
 		/// <summary>
-		/// When synchronous is set, this pumps no messages while waiting. The first loop waits up
-		/// to one timer tick for Busy to become true; the second spins until the page stops being
+		/// When synchronous is set, this pumps messages while waiting. The first loop waits up to
+		/// one timer tick for Busy to become true; the second spins until the page stops being
 		/// busy.
 		/// </summary>
 		public void Navigate(string destination, bool synchronous)
@@ -171,10 +171,16 @@ namespace Galvirel.Applications.PowerBlog.Controls
 		{
 			IE.Focus();
 			
+			// A typed address is opened. With the current page's address left in the box, Go
+			// moves forward instead; GoForward throws when there is no forward history, and that
+			// failure reloads the address.
+			if (this.txtNavigation.Text != this.CurrentUrl)
+			{
+				this.Navigate(this.txtNavigation.Text);
+				return;
+			}
 			try
 			{
-				// GoForward throws when there is no forward history, and that failure is what
-				// triggers navigation to the typed address.
 				IE.GoForward();
 			}
 			catch

@@ -344,6 +344,9 @@ namespace PowerBlog.Tests
 			D.Post(() => typeof(Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty }));
 			D.Idle();
 			Assert.Equal(2, D.Ui(() => App.EditorWindows.Count));
+			D.Ui(() => list.Items[1].Selected = false);
+			D.Ui(() => typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list, new object[] { new KeyEventArgs(Keys.Enter) })); // Enter with no row selected
+			Assert.Equal(2, D.Ui(() => App.EditorWindows.Count));
 			D.Click("&Blog", "Close Open Articles");
 			Assert.Equal(0, D.Ui(() => App.EditorWindows.Count));
 			Assert.Empty(D.Errors);

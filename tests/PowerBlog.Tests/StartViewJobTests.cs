@@ -385,6 +385,10 @@ namespace PowerBlog.Tests
 				Assert.False(D.Ui(() => bb.ShowPreviewPane));
 				Assert.True(D.Ui(() => bb.HoverRows));
 			}
+			Set(false, "&View", "&AutoPreview");
+			D.Ui(() => browsers[0].AutoPreview = true); // a list's own choice outlasts its reload
+			ListView own = D.Ui(() => F<ListView>(F<Control>(browsers[0], "ArticleList"), "List"));
+			Assert.True(Until(() => own.Items.Count > 0 && own.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Any(x => x.Text.StartsWith("Body of List"))));
 			Set(auto, "&View", "&AutoPreview");
 			Set(pane, "&View", "&Preview Pane");
 			Set(hover, "&View", "&Highlight Hover");

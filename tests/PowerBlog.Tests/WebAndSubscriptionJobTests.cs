@@ -21,7 +21,7 @@ namespace PowerBlog.Tests
 		{
 			MainForm form = D.Start();
 			string dir = Folder();
-			string a = Page(dir, "a.html", "Page A"), b = Page(dir, "b.html", "Page B");
+			string a = Page(dir, "a.html", "Page A"), b = Page(dir, "b.html", "Page B"), c = Page(dir, "c.html", "Page C");
 			string opened = FakeOpener(dir);
 			int n = D.Ui(() => Docs(form).TabPages.Count);
 			D.Click("&View", "New Web Browser");
@@ -36,6 +36,10 @@ namespace PowerBlog.Tests
 			D.Idle();
 			Assert.Equal(a, D.Ui(() => wb.CurrentUrl));
 			Assert.Equal("Page A", D.Ui(() => Docs(form).SelectedTab.Title));
+			Go(wb, c); // a typed address wins over the forward history
+			Assert.Equal(c, D.Ui(() => wb.CurrentUrl));
+			D.Ui(() => D.Field<Button>(wb, "cmdBack").PerformClick());
+			D.Idle();
 			D.Ui(() => D.Field<Control>(form, "BlogTree").Focus());
 			D.Idle();
 			Assert.True(D.Ui(() => Button(form, "Refresh").Enabled));
@@ -564,7 +568,7 @@ namespace PowerBlog.Tests
 		}
 
 		/// <summary>python3 -m http.server serving dir on a free 127.0.0.1 port.</summary>
-		private static Process Http(string dir, out int port)
+		internal static Process Http(string dir, out int port)
 		{
 			System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 			l.Start();
