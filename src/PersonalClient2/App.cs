@@ -50,7 +50,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 
 		#region OS Level Function Utilities
 			[System.Runtime.InteropServices.DllImport("winmm.dll" , EntryPoint = "sndPlaySoundA")]  private static extern int sndPlaySoundA(string lpszSoundName, int uFlags);
-			[DllImport("winmm.dll")] internal static extern int PlaySound(byte[] pszSound, short hMod, long fdwSound);
+			[DllImport("winmm.dll")] internal static extern int PlaySound(byte[] pszSound, IntPtr hMod, int fdwSound);
 			[DllImport("kernel32", EntryPoint="GetWindowsDirectoryA")] private static extern int GetWindowsDirectoryA(System.Text.StringBuilder lpBuffer, int nSize);
 			[DllImport("kernel32", EntryPoint="GetSystemDirectoryA")] private static extern int GetSystemDirectoryA(System.Text.StringBuilder lpBuffer, int nSize); 
 			[DllImport("kernel32", EntryPoint="GetTempPathA")] private static extern int GetTempPathA(int nBufferLength, System.Text.StringBuilder lpBuffer); 
@@ -297,10 +297,14 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 								if (sw == null) return;
 								BinaryReader br = new BinaryReader(sw);
 								byte[] bytes = br.ReadBytes((int)br.BaseStream.Length);
+								br.Close();
 								if (bytes != null && bytes.Length > 0) {
 									FileStream fw = File.Create(sTempPath);
-									fw.Write(bytes , 0 , bytes.Length);
-									fw.Close();
+									try {
+										fw.Write(bytes , 0 , bytes.Length);
+									} finally {
+										fw.Close();
+									}
 								}
 							}
 
@@ -329,7 +333,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 				if (bLoop) i = i + 8;
 				if (bNoStop) i = i + 16;
 				try {
-					return App.PlaySound(audio, 0, i);
+					return App.PlaySound(audio, IntPtr.Zero, i);
 				}
 				catch (Exception e) {
 					if (!bIgnoreErrors) throw e;

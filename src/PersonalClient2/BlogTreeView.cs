@@ -305,7 +305,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				// This runs after TreeUpdated is raised, so handlers of that event still see the
 				// old node texts.
 				Blog blog = BlogFromNode(Nodes[nodeIndex]);
-				Nodes[nodeIndex].Text = blog.Name;
+				ResetBlogNodeText(Nodes[nodeIndex], blog, blog.Name);
 			}
 		} 
 
@@ -557,6 +557,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 			plopNode.Text = plop.Name;
 
+			plop.SettingChanged -= new StringModifiedEventHandler(Plop_SettingChanged);
 			plop.SettingChanged += new StringModifiedEventHandler(Plop_SettingChanged);
 
 			// First get the node for the templates
@@ -783,6 +784,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			}
 
 			// A list change rebuilds the whole tree, not just this node.
+			blog.Plops.PlopListChanged -= new EventHandler(Plops_PlopListChanged);
 			blog.Plops.PlopListChanged += new EventHandler(Plops_PlopListChanged);
 
 			return node;
@@ -1060,6 +1062,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					break;
 				}
 			}
+			if(node == null)
+				return null;
 				
 			for(int i = 0; i < node.Nodes.Count; i++)
 			{

@@ -77,9 +77,15 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					File.Delete(fileName);
 
 				StreamWriter outFile = File.CreateText(fileName);
-				outFile.Write(ConfigDoc.OuterXml);
-				outFile.Flush();
-				outFile.Close();
+				try
+				{
+					outFile.Write(ConfigDoc.OuterXml);
+					outFile.Flush();
+				}
+				finally
+				{
+					outFile.Close();
+				}
 			}
 			catch (Exception x)
 			{
@@ -220,9 +226,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					string currentBlog = (string)value.GetValue(i);
 					if (currentBlog.Trim() != "")
 					{
-						// Every entry is written back as a file element, so url elements read by
-						// the getter become file elements after the next set.
-						XmlNode gNode = ConfigDoc.CreateElement("file");
+						// Web addresses, and file paths the getter has already encoded as file
+						// URLs, are written as url elements, which the getter returns unchanged;
+						// plain paths are written as file elements.
+						XmlNode gNode = ConfigDoc.CreateElement(currentBlog.IndexOf("://") > 0 ? "url" : "file");
 						gNode.InnerText = currentBlog;
 						blogNode.AppendChild(gNode);
 					}
@@ -234,9 +241,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			get 
 			{
-				// If the blogs node is missing this is null, and reading Attributes then throws;
-				// nothing here catches it.
+				// A missing blogs node means no primary blog is stored.
 				XmlNode blogNode = ConfigDoc.SelectSingleNode("/pbconfig/startup/blogs");
+				if (blogNode == null)
+					return "";
 
 				XmlAttribute priAtt = blogNode.Attributes["primary"];
 				if (priAtt != null)
@@ -247,6 +255,12 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			set
 			{
 				XmlNode blogNode = ConfigDoc.SelectSingleNode("/pbconfig/startup/blogs");
+				// A missing blogs node is first created, empty, by the DefaultBlogs setter.
+				if (blogNode == null)
+				{
+					DefaultBlogs = new string[0];
+					blogNode = ConfigDoc.SelectSingleNode("/pbconfig/startup/blogs");
+				}
 				XmlUtil.SetXmlAttribute(blogNode, "primary", value);
 			}
 		}

@@ -66,9 +66,9 @@ namespace PowerBlog.Tests
 			Assert.Equal("B1|", Rows(form));
 			Open(one);
 			Assert.Equal("A2|A1|", Rows(form));
-			Assert.Equal(1, Count(Nodes(form), "|One|"));
+			Assert.Equal(1, Count(Nodes(form), "|One [one.blog]|"));
 			Assert.Equal(1, Count(Tabs(form), "|One|"));
-			Assert.Contains("|Two|", Nodes(form));
+			Assert.Contains("|Two [two.blog]|", Nodes(form));
 			File.WriteAllText(Path.Combine(dir, "x.txt"), "text");
 			D.Click("&File", "Open Blog");
 			D.FileDialog(Path.Combine(dir, "x.txt"));
@@ -188,7 +188,7 @@ namespace PowerBlog.Tests
 			TreeView tree = D.Field<TreeView>(form, "BlogTree");
 			Select(tree, () => tree.Nodes[tree.Nodes.Count - 1]);
 			D.Click("&Blog", "Primary");
-			Assert.Contains("|Q(b)|", Nodes(form));
+			Assert.Contains("|Q [q.blog](b)|", Nodes(form));
 			Assert.True(D.Ui(() => D.Menu("&Blog", "Primary").Checked));
 			Select(tree, () => PlopNode(tree, 1));
 			Assert.False(D.Ui(() => D.Menu("&Plop", "Primary").Checked));
@@ -198,7 +198,7 @@ namespace PowerBlog.Tests
 			// the session ends and the next one starts
 			D.Click("&File", "E&xit");
 			form = D.Start();
-			Assert.Contains("|Plopped|Q(b)|", Nodes(form));
+			Assert.Contains("|Plopped [plops.blog]|Q [q.blog](b)|", Nodes(form));
 			Assert.Equal("PB", D.Ui(() => form.LoadedBlogs[form.LoadedBlogs.Count - 2].DefaultPlop.Name));
 			Assert.Empty(D.Errors);
 			Leave(form);

@@ -115,8 +115,20 @@ namespace PowerBlog.Tests
 			D.Click("&Blog", "Primary");
 			string site = "http://127.0.0.1:9/" + Path.GetFileName(dir);
 			D.Ui(() => form.AddWebSite(site, site, false));
-
-			form = Restart(() => File.Delete(gone));
+			System.Diagnostics.Process http = WebAndSubscriptionJobTests.Http(dir, out int port);
+			string remote = "http://127.0.0.1:" + port + "/" + Path.GetFileName(NewBlog(dir, "Remote")); // a blog opened by its web address
+			D.Ui(() => form.OpenBlog(remote));
+			UserConfig.AutoSaveBlogs = false;
+			try
+			{
+				form = Restart(() => File.Delete(gone));
+				Assert.NotNull(Find(form, remote));
+			}
+			finally
+			{
+				UserConfig.AutoSaveBlogs = true;
+				http.Kill();
+			}
 			Assert.Equal("Loading user default blogs, feeds, etc", D.Ui(() => F<Label>(typeof(App).GetField("fSplash", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null), "lblStatus").Text));
 			Blog one = Find(form, f1), two = Find(form, f2);
 			Assert.NotNull(one);
@@ -126,7 +138,7 @@ namespace PowerBlog.Tests
 			string log = LogText(form);
 			Assert.StartsWith("PowerBlog Personal Client 2\r\nThe Essential Weblog Publishing Client", log.Replace("\n", "\r\n").Replace("\r\r", "\r"));
 			Assert.Contains("CRITICAL ERROR: Object reference not set to an instance of an object : file://" + gone, log);
-			Remove(form, one, two);
+			Remove(form, one, two, Find(form, remote));
 			Assert.Empty(D.Errors);
 		}
 

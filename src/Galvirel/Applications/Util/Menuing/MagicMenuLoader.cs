@@ -129,6 +129,7 @@ namespace Galvirel.Applications.Util.Menuing
 								Icon myIcon = new Icon(myStream, 16, 16);
 								myStream.Close();
 								img = myIcon.ToBitmap();
+								myIcon.Dispose();
 								break;
 							case ".bmp":
 							case ".png":
