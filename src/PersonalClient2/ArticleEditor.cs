@@ -1551,7 +1551,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				}
 			}
 
-			if ((Article.AuthorNickname != "") || (Article.AuthorEmail != "") || (Article.AuthorUrl != ""))
+			if ((authorNickname != "") || (authorEmail != "") || (authorUrl != ""))
 			{
 				txtAuthor.Font = new Font(txtAuthor.Font.FontFamily.Name, txtAuthor.Font.Size, FontStyle.Underline);
 			}
@@ -1747,9 +1747,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			if(TextMode)
 			{
-				// Only string data is pasted in text mode; the clipboard content is converted with
-				// ToString.
-				this.txtEditor.SelectedText = System.Windows.Forms.Clipboard.GetDataObject().GetData(typeof(string)).ToString();
+				// Only string data is pasted in text mode; other clipboard content is ignored.
+				object data = System.Windows.Forms.Clipboard.GetDataObject().GetData(typeof(string));
+				if(data != null)
+					this.txtEditor.SelectedText = data.ToString();
 			}
 			else
 				Editor.Selection.Paste();
@@ -1913,7 +1914,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			s = "<div class=WMP>[Currently playing: ";
 			if(Galvirel.Applications.PowerBlog.BlogObjects.WMP.Author != "") 
 				s += "<a class=\"WMPAuthor\" href=\"http://www.google.com/search?hl=en&ie=UTF-8&oe=UTF-8&q=" +
-					Galvirel.Applications.PowerBlog.BlogObjects.WMP.Author +
+					QQC(Galvirel.Applications.PowerBlog.BlogObjects.WMP.Author) +
 					"&client=PowerBlog2\">" +
 					Galvirel.Applications.PowerBlog.BlogObjects.WMP.Author + "</a> - ";
 			if(Galvirel.Applications.PowerBlog.BlogObjects.WMP.Album != "") 
@@ -2154,7 +2155,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			sf.AddExtension = false;
 			sf.CheckFileExists = false;
 			sf.CheckPathExists = true;
-			sf.Filter = "Article files (*.ba)|*.ba|HTML files (*.htm, *.html)|*.htm,*.html|All files (*.*)|*.*";
+			sf.Filter = "Article files (*.ba)|*.ba|HTML files (*.htm, *.html)|*.htm;*.html|All files (*.*)|*.*";
 			// Starts in the blog's own folder when its source file exists.
 			if(File.Exists(Article.OwnerBlog.SourceFile)) sf.InitialDirectory = MiscUtil.GetFileDir(Article.OwnerBlog.SourceFile);
 			if(sf.ShowDialog(this) != DialogResult.Cancel)
@@ -2361,7 +2362,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				else
 					s = Editor.Html;
 				if(s==null) s="";
-				if(s.ToLower().StartsWith("<object")) Debugger.Break();
+				if(s.ToLower().StartsWith("<object") && Debugger.IsAttached) Debugger.Break();
 				Article.Body = s;
 				Article.Category = this.cboCategory.Text;
 				// The picker value is converted to text, parsed back, and stored in RFC 822 form.

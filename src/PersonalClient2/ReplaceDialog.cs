@@ -621,8 +621,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				else if(rdoCurrentBlog.Checked)
 				{
 					// The form grows from its 144-pixel height, leaving room below the docked
-					// panel for the article list, which fills the rest.
+					// panel for the article list, which is shown and fills the rest.
 					this.Height = 400;
+					ArticleList.Visible = true;
 					this.CenterToScreen();
 					ReplaceAll();
 				}
@@ -631,7 +632,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 		/// <summary>
 		/// Restarts at the first article and keeps taking matches from FindNext until it returns
-		/// null, adding each one to the article list before changing it.
+		/// null or an article already changed (FindNext wraps around the current blog), adding
+		/// each one to the article list before changing it.
 		/// </summary>
 		private void ReplaceAll()
 		{
@@ -647,13 +649,17 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			}
 
 			Article CurrentArticle = null;
+			System.Collections.ArrayList Replaced = new System.Collections.ArrayList();
 
 			do
 			{
 				CurrentArticle = FindNext();
+				if(CurrentArticle != null && Replaced.Contains(CurrentArticle))
+					CurrentArticle = null;
 
 				if(CurrentArticle != null)
 				{
+					Replaced.Add(CurrentArticle);
 					ArticleList.AddArticleListRow(CurrentArticle);
 
 					ReplaceText(CurrentArticle, cboFind.Text, cboReplace.Text);

@@ -267,6 +267,9 @@ namespace PowerBlog.Tests
 			Assert.Equal("<p>thereHello  <b>world</b></p>", P.Ui(() => txt.Text));
 			Select(ae, P.Ui(() => txt.Text.Length), 0);
 			Type(ae, "<i>x</i>");
+			P.Ui(() => Clipboard.SetImage(new System.Drawing.Bitmap(1, 1)));
+			Crownwood.Magic.Menus.MenuControl menu = Get<Crownwood.Magic.Menus.MenuControl>(ae, "EditorMenu");
+			P.Ui(() => menu.MenuCommands["&Edit"].MenuCommands["&Paste"].PerformClick());
 			Mode(ae, 0);
 			Assert.EndsWith("<i>x</i>", Html(ae));
 			Crownwood.Magic.Controls.TabControl tabs = Get<Crownwood.Magic.Controls.TabControl>(ae, "EditorTabs");
@@ -593,6 +596,10 @@ namespace PowerBlog.Tests
 			Reply("Yes", rd);
 			Assert.Equal("red color", blog.Articles[0].Body);
 			Assert.Equal("colour elsewhere", other.Articles[0].Body);
+			P.Ui(() => { Get<ComboBox>(rd, "cboFind").Text = "color"; Get<ComboBox>(rd, "cboReplace").Text = "colors"; });
+			PressLater(rd, "Replace All");
+			Reply("Yes", rd);
+			Assert.Equal("red colors|more colors", blog.Articles[0].Body + "|" + blog.Articles[3].Body);
 			P.Press(rd, "Close");
 			P.Click("&Edit", "&Replace...");
 			rd = P.Dialog<ReplaceDialog>();
