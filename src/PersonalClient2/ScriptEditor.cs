@@ -890,7 +890,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 				// script doesn't exist so create it
 				sL.Add(value);
-					ItemList.Items.Add(value.Id);
+					ItemList.Items.Add((value.Value == "" && value.SourceFile == "") ? "[" + value.Id + "]" : value.Id);
 					ItemList.SelectedIndex = ItemList.Items.Count - 1;
 				
 				if (value.Value == "" && value.SourceFile == "")
@@ -988,6 +988,11 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			if (OwnerPlop == null || this.sL == null)
 				return;
+
+			// Scripts removed in the editor are removed from the owner as well.
+			for (int i=OwnerPlop.Scripts.Count-1; i>=0; i--)
+				if (this.sL[((Script)OwnerPlop.Scripts[i]).Id] == null)
+					OwnerPlop.Scripts.RemoveAt(i);
 
 			for (int i=0; i<this.sL.Count; i++)
 			{
@@ -1169,12 +1174,21 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					ItemList.Items.RemoveAt(index);
 					sL.RemoveAt(index);
 				bResetting = false;
+				// The removal reaches the owner on the next save.
+				Dirty = true;
 			}
 		}
 
 		private void cmdDownload_Click(object sender, System.EventArgs e)
 		{
-			DownloadSelected();
+			// DownloadSelected has already shown the error it rethrows.
+			try
+			{
+				DownloadSelected();
+			}
+			catch (Exception)
+			{
+			}
 		}
 
 		public void DownloadSelected()
@@ -1198,7 +1212,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			OpenFileDialog fd	= new OpenFileDialog();
 			fd.Multiselect		= true;
-			fd.Filter			= "Script file (*.vbs, *.js)|*.vbs,*.js|Script Collection file (*.scripts)|*.scripts|Blog file (*.blog)|*.blog|Plop file (*.plop)|*.plop|All files (*.*)|*.*";
+			fd.Filter			= "Script file (*.vbs, *.js)|*.vbs;*.js|Script Collection file (*.scripts)|*.scripts|Blog file (*.blog)|*.blog|Plop file (*.plop)|*.plop|All files (*.*)|*.*";
 
 			if (fd.ShowDialog(this) == DialogResult.Cancel)
 				return;
@@ -1276,6 +1290,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			System.IO.StreamReader sr		= new System.IO.StreamReader(fn);			
 			string fileContents				= sr.ReadToEnd();
+			sr.Close();
 			if (fnAsId == false)
 				Editor.Text					= fileContents;
 			else
@@ -1324,8 +1339,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 			CheckBrackets();
 
-			if (pSL[ItemList.SelectedItem.ToString()] != null)
-				Editor.Text				= ((Script)pSL[ItemList.SelectedItem.ToString()]).Value;
+			if (CurrentScript != null && pSL[CurrentScript.Id] != null)
+				Editor.Text				= ((Script)pSL[CurrentScript.Id]).Value;
 		}
 
 		private void CheckBrackets()
@@ -1351,7 +1366,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		private void mnuFileExport_Click(object sender, System.EventArgs e)
 		{
 			SaveFileDialog fd			= new SaveFileDialog();
-			fd.Filter					= "Script file (*.vbs, *.js)|*.vbs,*.js|Multi script file [export all] (*.scripts)|*.scripts|All files (*.*)|*.*";
+			fd.Filter					= "Script file (*.vbs, *.js)|*.vbs;*.js|Multi script file [export all] (*.scripts)|*.scripts|All files (*.*)|*.*";
 			fd.OverwritePrompt			= true;
 
 			if (fd.ShowDialog(this) == DialogResult.Cancel)
@@ -1396,6 +1411,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				{
 					if (!fileName.ToLower().EndsWith(".scripts"))
 						fileName			+= ".scripts";
+					// The editor is flushed into sL first, as cmdSave_Click does.
+					ItemList_SelectedIndexChanged(null, null);
 					fileContents			= sL.ToXmlDocument().OuterXml;
 					break;
 				}
@@ -1427,8 +1444,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 		private void mnuEditPaste_Click(object sender, System.EventArgs e)
 		{
-			string tmpS					= Clipboard.GetDataObject().GetData(typeof(string)).ToString();
-			Editor.SelectedText			= tmpS;
+			// Only string clipboard data is pasted. Other formats are ignored.
+			object data					= Clipboard.GetDataObject().GetData(typeof(string));
+			if (data != null)
+				Editor.SelectedText		= data.ToString();
 		}
 
 		private void mnuEditDelete_Click(object sender, System.EventArgs e)

@@ -837,7 +837,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				// A template not yet listed is appended to both tL and ItemList at the end, which
 				// keeps them in the same order.
 				this.tL.Add(value);
-				ItemList.Items.Add(value.Id);
+				ItemList.Items.Add((value.Value == "" && value.SourceFile=="") ? "[" + value.Id + "]" : value.Id);
 				ItemList.SelectedIndex = ItemList.Items.Count - 1;
 				if (value.Value == "" && value.SourceFile=="")
 					ItemList.SelectedItem = "[" + value.Id + "]";
@@ -941,6 +941,11 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// safeguard
 			if (OwnerPlop == null || tL == null)
 				return;
+
+			// templates removed in the editor are removed from the plop as well
+			for (int i = OwnerPlop.Templates.Count - 1; i >= 0; i--)
+				if (tL[((Template)OwnerPlop.Templates[i]).Id] == null)
+					OwnerPlop.Templates.RemoveAt(i);
 
 			// loop through each template in template list
 			for (int i = 0; i < tL.Count; i++)
@@ -1120,12 +1125,21 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				ItemList.Items.RemoveAt(i);
 				tL.RemoveAt(i);
 				bResetting = false;
+				// the removal reaches the plop on the next save
+				Dirty = true;
 			}
 		}
 
 		private void cmdDownload_Click(object sender, System.EventArgs e)
 		{
-			DownloadSelected();
+			// DownloadSelected has already shown the error it rethrows.
+			try
+			{
+				DownloadSelected();
+			}
+			catch (Exception)
+			{
+			}
 		}
 
 		public void DownloadSelected()
@@ -1160,7 +1174,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			OpenFileDialog f = new OpenFileDialog();
 			f.Multiselect = true;
-			f.Filter = "Template file (*.htt)|*.htt|Template Collection file (*.templates)|*.templates|Blog file (*.blog)|*.blog|Plop file (*.plop)|*.plop|HTML file (*.htm, *.html)|*.htm,*.html|All files (*.*)|*.*";
+			f.Filter = "Template file (*.htt)|*.htt|Template Collection file (*.templates)|*.templates|Blog file (*.blog)|*.blog|Plop file (*.plop)|*.plop|HTML file (*.htm, *.html)|*.htm;*.html|All files (*.*)|*.*";
 			
 			if (f.ShowDialog(this) == DialogResult.Cancel)
 				return;
@@ -1224,6 +1238,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 				StreamReader sr = new StreamReader(fn);
 				string s = sr.ReadToEnd();
+				sr.Close();
 				if (fnAsId == false)
 					this.Editor.Text = s;
 				else
@@ -1278,8 +1293,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// Bracketing here depends only on Value, not on SourceFile.
 			CheckBrackets();
 			// if selected an existing one, set the content for user
-			if (tmpl[this.ItemList.SelectedItem.ToString()] != null)
-				this.Editor.Text = ((Template)tmpl[this.ItemList.SelectedItem.ToString()]).Value;
+			if (this.CurrentTemplate != null && tmpl[this.CurrentTemplate.Id] != null)
+				this.Editor.Text = ((Template)tmpl[this.CurrentTemplate.Id]).Value;
 		}
 
 		private void CheckBrackets()
@@ -1332,6 +1347,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				case 2 :
 					if (strFn.Substring(strFn.Length - 10).ToLower() != ".templates")
 						strFn += ".templates";
+					// write the open editor text into tL first, as cmdSave_Click does
+					this.ItemList_SelectedIndexChanged(null, null);
 					// write clear output
 					output = tL.ToXmlDocument().OuterXml;
 					break;

@@ -77,11 +77,18 @@ namespace PowerBlog.Tests
 		public void J39_NewTemplateFromThePlopMenuThenRemoveAndDelete()
 		{
 			Plop plop = NewPlop(null);
+			plop.Templates.Create("custom").Value = "<p>c</p>";
 			TemplateEditor te = OpenEditor<TemplateEditor>(plop, "__TEMPLATES", "Templates", "New Template...");
 			Input("sidebar");
 			Assert.Equal("[sidebar]", D.Ui(() => D.Field<ListBox>(te, "ItemList").SelectedItem));
 			Push(te, "Remove");
 			Assert.DoesNotContain("[sidebar]", Items(te));
+			Select(te, "custom");
+			Push(te, "Remove");
+			Push(te, "Save");
+			Answer("No");
+			Answer("No");
+			Assert.Null(plop.Templates["custom"]);
 			D.Ui(() => te.Close());
 			SelectNode(plop, "article__TEMPLATE");
 			D.Click("&Plop", "Templates", "Delete Template...");
@@ -146,6 +153,11 @@ namespace PowerBlog.Tests
 				Answer("Yes");
 				Answer("No");
 				Assert.Equal("<p>uploaded</p>", plop.GetRemoteTemplate("main").Value);
+				plop.Url = "http://127.0.0.1:1/";
+				Button download = D.Field<Button>(te, "cmdDownload");
+				D.Post(() => { try { download.PerformClick(); } catch (Exception x) { D.Errors.Add(x); } });
+				Answer("OK");
+				Answer("OK");
 				D.Ui(() => te.Close());
 				Assert.Empty(D.Errors);
 			}
@@ -161,6 +173,10 @@ namespace PowerBlog.Tests
 			Plop plop = NewPlop(null);
 			string dir = Path.GetDirectoryName(plop.OwnerBlog.SourceFile);
 			TemplateEditor te = OpenEditor<TemplateEditor>(plop, "__TEMPLATES", "Templates", "Template Editor");
+			File.WriteAllText(Path.Combine(dir, "pre.templates"), "<templates><template id=\"pre\" language=\"blogger\">p</template></templates>");
+			FileMenu(te, "mnuFileImport", Path.Combine(dir, "pre.templates"), 1);
+			Assert.Contains("pre", Items(te));
+			Assert.False(D.Ui(() => { foreach (Form f in Application.OpenForms) if (f.Visible && f.GetType().Name == "MessageBoxForm") return true; return false; }));
 			Select(te, "article");
 			FileMenu(te, "mnuFileExport", Path.Combine(dir, "all"), 1);
 			Assert.Equal("templates", Xml(Path.Combine(dir, "all.templates")).DocumentElement.Name);
@@ -177,6 +193,10 @@ namespace PowerBlog.Tests
 			other.SaveAs(Path.Combine(dir, "other.blog"));
 			FileMenu(te, "mnuFileImport", Path.Combine(dir, "other.blog"), 2);
 			Assert.Contains("fromBlog", Items(te));
+			Select(te, "main");
+			Type(te, "<p>edited</p>");
+			FileMenu(te, "mnuFileExport", Path.Combine(dir, "all2"), 1);
+			Assert.Equal("<p>edited</p>", Xml(Path.Combine(dir, "all2.templates")).SelectSingleNode("/templates/template[@id='main']").InnerText);
 			D.Post(() => te.Close());
 			Answer("No");
 			Assert.Empty(D.Errors);
@@ -249,6 +269,9 @@ namespace PowerBlog.Tests
 			Assert.Equal("var x = 1;", plop.Scripts["OnLoad"].Value);
 			Assert.Equal("jscript", plop.Scripts["OnLoad"].Language);
 			Type(se, "var x = 2;");
+			D.Ui(() => Clipboard.SetImage(new System.Drawing.Bitmap(1, 1)));
+			Crownwood.Magic.Menus.MenuCommand paste = D.Field<Crownwood.Magic.Menus.MenuCommand>(se, "mnuEditPaste");
+			D.Ui(() => paste.PerformClick());
 			D.Post(() => se.Close());
 			Assert.Equal("Save changes to scripts?", Answer("Cancel"));
 			Assert.True(D.Ui(() => se.Visible));
@@ -261,7 +284,7 @@ namespace PowerBlog.Tests
 		[Fact]
 		public void J44_AddCustomScriptThenRemoveIt()
 		{
-			Plop plop = NewPlop(null, "ShowArticleUI");
+			Plop plop = NewPlop(null, "ShowArticleUI", "Custom");
 			plop.Scripts["ShowArticleUI"].Locked = true;
 			ScriptEditor se = OpenEditor<ScriptEditor>(plop, "__SCRIPTS", "Scripts", "Script Editor");
 			Push(se, "Add Custom");
@@ -271,9 +294,12 @@ namespace PowerBlog.Tests
 			Input("OnPublish");
 			Assert.Equal("Id already exists!", Answer("OK"));
 			Push(se, "Remove");
-			Assert.Equal(new string[] { "ShowArticleUI" }, Items(se));
+			Assert.Equal(new string[] { "ShowArticleUI", "Custom" }, Items(se));
+			Push(se, "Remove");
 			Push(se, "Remove");
 			Assert.Equal(new string[] { "ShowArticleUI" }, Items(se));
+			Push(se, "Save");
+			Assert.Null(plop.Scripts["Custom"]);
 			D.Ui(() => se.Close());
 			Assert.Empty(D.Errors);
 		}
@@ -300,6 +326,10 @@ namespace PowerBlog.Tests
 				Type(se, "' edited");
 				Push(se, "Save");
 				Assert.Equal("' edited", plop.GetRemoteScript("Remote1").Value);
+				plop.Url = "http://127.0.0.1:1/";
+				Button download = D.Field<Button>(se, "cmdDownload");
+				D.Post(() => { try { download.PerformClick(); } catch (Exception x) { D.Errors.Add(x); } });
+				Answer("OK");
 				D.Ui(() => se.Close());
 				Assert.Empty(D.Errors);
 			}
@@ -315,6 +345,9 @@ namespace PowerBlog.Tests
 			Plop plop = NewPlop(null, "ShowArticleUI");
 			string dir = Path.GetDirectoryName(plop.OwnerBlog.SourceFile);
 			ScriptEditor se = OpenEditor<ScriptEditor>(plop, "__SCRIPTS", "Scripts", "Script Editor");
+			File.WriteAllText(Path.Combine(dir, "pre.scripts"), "<scripts><script id=\"Pre\" language=\"vbscript\">p</script></scripts>");
+			FileMenu(se, "mnuFileImport", Path.Combine(dir, "pre.scripts"), 1);
+			Assert.False(D.Ui(() => { foreach (Form f in Application.OpenForms) if (f.Visible && f.GetType().Name == "MessageBoxForm") return true; return false; }));
 			Select(se, "ShowArticleUI");
 			FileMenu(se, "mnuFileExport", Path.Combine(dir, "one"), 0);
 			Assert.Equal(plop.Scripts["ShowArticleUI"].Value, File.ReadAllText(Path.Combine(dir, "one.vbs")));
@@ -331,6 +364,10 @@ namespace PowerBlog.Tests
 			other.SaveAs(Path.Combine(dir, "other.blog"));
 			FileMenu(se, "mnuFileImport", Path.Combine(dir, "other.blog"), 2);
 			Assert.Contains("FromBlog", Items(se));
+			Select(se, "ShowArticleUI");
+			Type(se, "' edited");
+			FileMenu(se, "mnuFileExport", Path.Combine(dir, "all2"), 1);
+			Assert.Equal("' edited", Xml(Path.Combine(dir, "all2.scripts")).SelectSingleNode("/scripts/script[@id='ShowArticleUI']").InnerText);
 			D.Post(() => se.Close());
 			Answer("No");
 			Assert.Empty(D.Errors);
