@@ -155,7 +155,7 @@ namespace PowerBlog.Tests
 				Assert.Equal("<p>uploaded</p>", plop.GetRemoteTemplate("main").Value);
 				plop.Url = "http://127.0.0.1:1/";
 				Button download = D.Field<Button>(te, "cmdDownload");
-				D.Post(() => { try { download.PerformClick(); } catch (Exception x) { D.Errors.Add(x); } });
+				D.Post(() => download.PerformClick());
 				Answer("OK");
 				Answer("OK");
 				D.Ui(() => te.Close());
@@ -328,7 +328,7 @@ namespace PowerBlog.Tests
 				Assert.Equal("' edited", plop.GetRemoteScript("Remote1").Value);
 				plop.Url = "http://127.0.0.1:1/";
 				Button download = D.Field<Button>(se, "cmdDownload");
-				D.Post(() => { try { download.PerformClick(); } catch (Exception x) { D.Errors.Add(x); } });
+				D.Post(() => download.PerformClick());
 				Answer("OK");
 				D.Ui(() => se.Close());
 				Assert.Empty(D.Errors);
