@@ -90,6 +90,13 @@ namespace PowerBlog.Tests
 			Assert.Equal(check, D.Menu(path).Checked);
 		}
 
+		/// <summary>Waits until the browser's first row carries its article's body (AutoPreview).</summary>
+		private static bool ShowsBodies(BlogBrowser bb)
+		{
+			ListView rows = D.Ui(() => F<ListView>(F<Control>(bb, "ArticleList"), "List"));
+			return Until(() => rows.Items.Count > 0 && rows.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Any(x => x.Text.StartsWith("Body of List")));
+		}
+
 		private static bool Until(Func<bool> done)
 		{
 			for (int i = 0; i < 100 && !D.Ui(done); i++)
@@ -393,15 +400,13 @@ namespace PowerBlog.Tests
 			foreach (BlogBrowser bb in browsers)
 			{
 				D.Ui(() => form.SelectedTabControl = bb);
-				ListView rows = D.Ui(() => F<ListView>(F<Control>(bb, "ArticleList"), "List"));
-				Assert.True(Until(() => rows.Items.Count > 0 && rows.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Any(x => x.Text.StartsWith("Body of List"))));
+				Assert.True(ShowsBodies(bb));
 				Assert.False(D.Ui(() => bb.ShowPreviewPane));
 				Assert.True(D.Ui(() => bb.HoverRows));
 			}
 			Set(false, "&View", "&AutoPreview");
 			D.Ui(() => browsers[0].AutoPreview = true); // a list's own choice outlasts its reload
-			ListView own = D.Ui(() => F<ListView>(F<Control>(browsers[0], "ArticleList"), "List"));
-			Assert.True(Until(() => own.Items.Count > 0 && own.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Any(x => x.Text.StartsWith("Body of List"))));
+			Assert.True(ShowsBodies(browsers[0]));
 			Set(auto, "&View", "&AutoPreview");
 			Set(pane, "&View", "&Preview Pane");
 			Set(hover, "&View", "&Highlight Hover");

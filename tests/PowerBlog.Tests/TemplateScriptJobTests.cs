@@ -176,7 +176,7 @@ namespace PowerBlog.Tests
 			File.WriteAllText(Path.Combine(dir, "pre.templates"), "<templates><template id=\"pre\" language=\"blogger\">p</template></templates>");
 			FileMenu(te, "mnuFileImport", Path.Combine(dir, "pre.templates"), 1);
 			Assert.Contains("pre", Items(te));
-			Assert.False(D.Ui(() => { foreach (Form f in Application.OpenForms) if (f.Visible && f.GetType().Name == "MessageBoxForm") return true; return false; }));
+			Assert.Null(Showing("MessageBoxForm"));
 			Select(te, "article");
 			FileMenu(te, "mnuFileExport", Path.Combine(dir, "all"), 1);
 			Assert.Equal("templates", Xml(Path.Combine(dir, "all.templates")).DocumentElement.Name);
@@ -347,7 +347,7 @@ namespace PowerBlog.Tests
 			ScriptEditor se = OpenEditor<ScriptEditor>(plop, "__SCRIPTS", "Scripts", "Script Editor");
 			File.WriteAllText(Path.Combine(dir, "pre.scripts"), "<scripts><script id=\"Pre\" language=\"vbscript\">p</script></scripts>");
 			FileMenu(se, "mnuFileImport", Path.Combine(dir, "pre.scripts"), 1);
-			Assert.False(D.Ui(() => { foreach (Form f in Application.OpenForms) if (f.Visible && f.GetType().Name == "MessageBoxForm") return true; return false; }));
+			Assert.Null(Showing("MessageBoxForm"));
 			Select(se, "ShowArticleUI");
 			FileMenu(se, "mnuFileExport", Path.Combine(dir, "one"), 0);
 			Assert.Equal(plop.Scripts["ShowArticleUI"].Value, File.ReadAllText(Path.Combine(dir, "one.vbs")));
@@ -556,18 +556,24 @@ namespace PowerBlog.Tests
 			return text;
 		}
 
-		/// <summary>The open window whose type has that name (Mono's message box and file dialog forms).</summary>
+		/// <summary>The visible window whose type has that name (Mono's message box and file dialog forms), or null.</summary>
+		private static Form Showing(string typeName)
+		{
+			return D.Ui(() =>
+			{
+				foreach (Form f in Application.OpenForms)
+					if (f.Visible && f.GetType().Name == typeName)
+						return f;
+				return null;
+			});
+		}
+
+		/// <summary>Waits for the open window whose type has that name.</summary>
 		private static Form Wait(string typeName)
 		{
 			for (int i = 0; i < 200; i++)
 			{
-				Form box = D.Ui(() =>
-				{
-					foreach (Form f in Application.OpenForms)
-						if (f.Visible && f.GetType().Name == typeName)
-							return f;
-					return null;
-				});
+				Form box = Showing(typeName);
 				if (box != null)
 					return box;
 				System.Threading.Thread.Sleep(50);
