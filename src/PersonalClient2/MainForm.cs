@@ -25,7 +25,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 		private const int IMG_BLOG = 45;
 		private const int IMG_WEB = 37;
 
-		private LoadStatusUpdateEventHandler l;
+		private LoadStatusUpdateEventHandler loadStatusUpdate;
 
 		private AxSHDocVw.AxWebBrowser IETool;
 		private System.Windows.Forms.ContextMenu BlogContextMenu;
@@ -203,18 +203,18 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 
 		public event LoadStatusUpdateEventHandler LoadStatusUpdate {
 			// Both accessors are synchronized on this form instance, so handlers can be added or
-			// removed from other threads without losing an update to the delegate field l.
+			// removed from other threads without losing an update to the delegate field loadStatusUpdate.
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add { l += value; }
+			add { loadStatusUpdate += value; }
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove { l -= value; }
+			remove { loadStatusUpdate -= value; }
 		}
 
 		private void RaiseLoadStatusUpdate(string Status, short Progress1to100) {
 			// The delegate is read twice, so a handler removed from another thread between the
 			// null check and the call could leave it null. Handlers always get an empty extra-data
 			// array, never null.
-			if ( l != null ) l(this, new StatusUpdateEventArgs(Status, Progress1to100, new object[0]));
+			if ( loadStatusUpdate != null ) loadStatusUpdate(this, new StatusUpdateEventArgs(Status, Progress1to100, new object[0]));
 		}
 
 		public BlogCollection LoadedBlogs {
