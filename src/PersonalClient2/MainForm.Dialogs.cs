@@ -671,7 +671,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			else
 			{
 				TemplateEditor te = new TemplateEditor();
-				te.Closed+=new EventHandler(this.TemplateEditor);
+				te.Closed+=new EventHandler(this.TemplateEditor_Closed);
 				te.Saved+=new EventHandler(this.TemplateEditor_Saved);
 				te.OwnerPlop = plop;
 				OpenedTemplateEditors.Add(plop.Id, te);

@@ -175,7 +175,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 			if (BlogTree.IsBlogNode(e.Node)) e.Node.ImageIndex = ICON_BLOG_CLOSED;
 		}
 
-		private void TemplateEditor(object sender, System.EventArgs e) {
+		private void TemplateEditor_Closed(object sender, System.EventArgs e) {
 			try {
 				this.OpenedTemplateEditors.Remove(((TemplateEditor)sender).OwnerPlop.Id);
 			} catch (Exception ex) {
