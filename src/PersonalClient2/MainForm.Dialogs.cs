@@ -414,8 +414,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		}
 		#endregion
 
-		#region ImportRSS
-		public bool ShowImportRSSDialog()
+		#region ExportRSS
+		public bool ShowExportRSSDialog()
 		{
 			if(SelectedBlog==null)
 				return false;

@@ -389,7 +389,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
     public void MainMenuFileExportRSS_20_Document_Click(object sender, System.EventArgs e)
     {
-      ShowImportRSSDialog();
+      ShowExportRSSDialog();
     }
 
     public void MainMenuFileExportSelected_Plop_Click(object sender, System.EventArgs e)
