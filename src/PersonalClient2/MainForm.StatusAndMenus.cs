@@ -231,14 +231,14 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
         if (curtime != DateTimePanel.Text) DateTimePanel.Text = curtime;
 
         IconConverter ic = new IconConverter();
-        string critterText = CurrentStatus.ToString();
+        string operationText = CurrentStatus.ToString();
         // Inserts a space before each upper-case letter after the first, so an enum name such as
         // "SavingBlog" is shown as "Saving Blog". The extra i++ skips past the character that was
         // just moved one place right by the inserted space.
-        for (int i = 1;i<critterText.Length;i++)
-          if (critterText.Substring(i,1).ToUpper() == critterText.Substring(i,1))
+        for (int i = 1;i<operationText.Length;i++)
+          if (operationText.Substring(i,1).ToUpper() == operationText.Substring(i,1))
           {
-            critterText = critterText.Substring(0,i)+" "+critterText.Substring(i);
+            operationText = operationText.Substring(0,i)+" "+operationText.Substring(i);
             i++;
           }
 
@@ -261,13 +261,13 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
           default:
             // For all other statuses the icon is rebuilt only when the status text changes, which
             // avoids creating a new icon handle on every tick.
-            if (OperationStatus.Text != critterText) StatusImagePanel.Icon = ImageToIcon(new Bitmap(Images16.Images[(int)this.CurrentStatus]));
+            if (OperationStatus.Text != operationText) StatusImagePanel.Icon = ImageToIcon(new Bitmap(Images16.Images[(int)this.CurrentStatus]));
             break;
         }
         if (oldIcon != null && oldIcon != StatusImagePanel.Icon) oldIcon.Dispose();
 
-        if (OperationStatus.Text != critterText)
-          OperationStatus.Text = critterText;
+        if (OperationStatus.Text != operationText)
+          OperationStatus.Text = operationText;
 
       }
       catch ( Exception status_ticker_tick_exception)
