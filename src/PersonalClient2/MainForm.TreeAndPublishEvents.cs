@@ -465,15 +465,15 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 		private void Blog_PublishStopped(object sender, Plop.PublishResultsEventArgs e) {
 			// The status is reverted only if publishing still owns it.
 			if (CurrentStatus == StatusType.PublishingBlog) RevertStatus();
-			bool S = e.Result.PublishSuccess;
-			bool K = e.Result.PostSuccess;
+			bool publishSuccess = e.Result.PublishSuccess;
+			bool postSuccess = e.Result.PostSuccess;
 			// Full publish success takes precedence; posting success alone counts as partial
 			// success, and neither counts as failure, which also logs any details as an error.
-			if (S) {
+			if (publishSuccess) {
 				Log("Blog \"" + ((Blog)sender).Name + "\" (" + ((Blog)sender).Id + ") publish completed successfully."
 					, LogLevel.Normal, LogEventSeverity.Information);
 				App.PlayEventSound(App.SoundEvent.BlogPublishSuccess);
-			} else if (K) {
+			} else if (postSuccess) {
 				Log("Blog \"" + ((Blog)sender).Name + "\" (" + ((Blog)sender).Id + ") publish completed or was stopped."
 					, LogLevel.Normal, LogEventSeverity.Information);
 				App.PlayEventSound(App.SoundEvent.BlogPublishSemiSuccess);
