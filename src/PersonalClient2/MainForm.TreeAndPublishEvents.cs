@@ -105,7 +105,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 
 		private void BlogTree_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e) {
 			try {
-				bool C = false;
+				bool blogMismatch = false;
 				TreeNode n = BlogTree.SelectedNode;
 				if (BlogTree.IsArticlesNode(n)) {
 					OpenBlog(BlogTree.BlogFromNode(n));
@@ -124,10 +124,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 							}
 							this.SelectedBlogBrowser.CurrentView = BlogBrowser.BlogBrowserView.Article;
 						} else {
-							C = true;
+							blogMismatch = true;
 						}
 					} else {
-						C = true;
+						blogMismatch = true;
 					}
 				} else if (BlogTree.IsDeletedArticlesNode(n)) {
 					OpenBlog(BlogTree.BlogFromNode(n));
@@ -145,12 +145,12 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 							}
 							this.SelectedBlogBrowser.CurrentView = BlogBrowser.BlogBrowserView.Article;
 						} else {
-							C = true;
+							blogMismatch = true;
 						}
 					}
 				}
 				// A mismatch from either branch is reported.
-				if (C)
+				if (blogMismatch)
 					MessageBox.Show(this
 						, "Error: Couldn't match up selected blog with visible blog. BlogTree_DoubleClick"
 						, "Error! Report me!");
