@@ -362,12 +362,12 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 							Control cc4 = DocList.SelectedTab.Control;
 							if (cc4 != null && cc4.GetType() == typeof(BlogBrowser))
 							{
-								Blog dd = ((BlogBrowser)cc4).Blog;
+								Blog tabBlog = ((BlogBrowser)cc4).Blog;
 								// Synchronize is enabled as soon as one publishing target of the
 								// visible blog supports it. The loop stops at the first match.
-								for (int i = 0; i < dd.Plops.Count; i++)
+								for (int i = 0; i < tabBlog.Plops.Count; i++)
 								{
-									if (dd.Plops[i].SupportList["Synchronize"])
+									if (tabBlog.Plops[i].SupportList["Synchronize"])
 									{
 										anyRefresh = true;
 										break;
