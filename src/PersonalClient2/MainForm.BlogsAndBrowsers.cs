@@ -55,7 +55,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
             string[] webs = this.UserConfig.DefaultWebs;
             for (int i=0; i < webs.Length; i++)
             {
-                string webUrl = (string)webs.GetValue(i);
+                string webUrl = webs[i];
                 TreeNode webSite = CreateWebSiteNode(webUrl, webUrl);
                 webSite.Tag = webUrl;
                 WebSites.Add(webUrl, webUrl);

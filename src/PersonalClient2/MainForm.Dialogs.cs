@@ -427,7 +427,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			sfd.OverwritePrompt = true;
 			if(sfd.ShowDialog(this)==DialogResult.Cancel)
 				return false;
-			XmlDocument xd = (XmlDocument)rdoc.XmlDocument;
+			XmlDocument xd = rdoc.XmlDocument;
 			xd.Save(sfd.FileName);
 			MessageBox.Show(this, "Blog export to RSS 2.0 document successful.", "Export Complete", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			return true;

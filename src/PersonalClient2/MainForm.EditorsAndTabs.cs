@@ -718,7 +718,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// match. A missing level gives null, and the next level then searches from the root
 			// again.
 			for (int i = 0; i < NameTree.Length; i++)
-				result = MenuCmdByName(result, (string)NameTree.GetValue(i));
+				result = MenuCmdByName(result, NameTree[i]);
 			return result;
 
 		}

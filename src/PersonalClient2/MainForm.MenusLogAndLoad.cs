@@ -725,7 +725,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			g = sbdevent.Graphics;
 			// The bar is drawn to the right of the first status panel with a width equal to the
 			// progress value in pixels, so a progress of 100 paints a bar 100 pixels wide.
-			g.FillRectangle(ProgressPen.Brush, sbStatusBar.Panels[0].Width + 5, 6, (int)progress, 12);
+			g.FillRectangle(ProgressPen.Brush, sbStatusBar.Panels[0].Width + 5, 6, progress, 12);
 
 		}
 		#endregion StatusBarProgress Code
