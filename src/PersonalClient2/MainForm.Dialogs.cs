@@ -276,7 +276,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				// only an empty host or group fails this check.
 				if(host!="" && port > 0 && newsgroup!="")
 				{
-					Blog b = OpenNntpBlog(w, true, true);
+					OpenNntpBlog(w, true, true);
 					return true;
 				}
 				else
@@ -644,7 +644,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						XmlDocument xd = new XmlDocument();
 						xd.Load(path);
 						XmlNode xn = xd.SelectSingleNode("plop");
-						Plop p = blog.ImportPlop(xn);
+						blog.ImportPlop(xn);
 					}
 				}
 			}

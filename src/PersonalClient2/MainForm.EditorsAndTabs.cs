@@ -273,8 +273,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			if (SelectedBlogBrowser != null)
 			{
-				BlogBrowser blogBrowser = SelectedBlogBrowser;
-				return blogBrowser.CreateArticle();
+				return SelectedBlogBrowser.CreateArticle();
 			}
 			else
 			{

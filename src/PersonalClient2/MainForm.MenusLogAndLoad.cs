@@ -96,7 +96,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 			if (p != null)
 			{
-				TemplateEditor e1 = ShowTemplateEditor(p);
+				ShowTemplateEditor(p);
 			};
 		}
 

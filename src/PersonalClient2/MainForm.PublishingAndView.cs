@@ -715,8 +715,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// Does nothing when no blog browser is selected. NavUp behaves the same way.
 			if (SelectedBlogBrowser != null)
 			{
-				Controls.BlogBrowser bb = SelectedBlogBrowser;
-				bb.SelectNextArticle();
+				SelectedBlogBrowser.SelectNextArticle();
 			}
 		} // method NavDown
 		
@@ -724,8 +723,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			if (SelectedBlogBrowser != null)
 			{
-				Controls.BlogBrowser bb = SelectedBlogBrowser;
-				bb.SelectPreviousArticle();
+				SelectedBlogBrowser.SelectPreviousArticle();
 			}
 		} // method NavUp
 

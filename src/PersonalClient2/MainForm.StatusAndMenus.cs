@@ -230,7 +230,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
         string curtime = DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString();
         if (curtime != DateTimePanel.Text) DateTimePanel.Text = curtime;
 
-        IconConverter ic = new IconConverter();
         string operationText = CurrentStatus.ToString();
         // Inserts a space before each upper-case letter after the first, so an enum name such as
         // "SavingBlog" is shown as "Saving Blog". The extra i++ skips past the character that was
