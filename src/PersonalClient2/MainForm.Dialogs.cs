@@ -591,10 +591,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				return false;
 			if(this.CurrentStatus!=StatusType.EditingPlop)
 				this.CurrentStatus=StatusType.EditingPlop;
-			AddPlopDialog app = new AddPlopDialog();
-			if(app.ShowDialog(this)!=DialogResult.Cancel)
+			AddPlopDialog plopDialog = new AddPlopDialog();
+			if(plopDialog.ShowDialog(this)!=DialogResult.Cancel)
 			{
-				foreach(PlopTypeDescriptor ptd in app.Values)
+				foreach(PlopTypeDescriptor ptd in plopDialog.Values)
 				{
 					bool isCustomScripted = false;
 					// Custom scripted entries carry the 19-character prefix "CustomScriptedPlop:"
