@@ -305,7 +305,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			bool lost_focus = false;
             // The active control is captured before the log takes focus, so focus can be handed
             // back to it when FocusLogWindow moved focus to the log tab.
-            Control tc = ActiveControl;
+            Control previousControl = ActiveControl;
 
 			if (App.UserViewSettings.FocusLogWindow & LogTab.Visible == true)
 			{
@@ -359,9 +359,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			txtLog.SelectionStart = txtLog.Text.Length;
 			txtLog.ScrollToCaret();
 			txtLog.AppendText(Text + "\r\n");
-			if (lost_focus && tc != null)
+			if (lost_focus && previousControl != null)
 			{
-				tc.Focus();
+				previousControl.Focus();
 			}
 
 		}
