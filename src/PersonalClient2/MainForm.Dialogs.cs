@@ -276,7 +276,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				// only an empty host or group fails this check.
 				if(host!="" && port > 0 && newsgroup!="")
 				{
-					Blog b = OpenNntpBlog(w, true, true);
+					OpenNntpBlog(w, true, true);
 					return true;
 				}
 				else
@@ -414,8 +414,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		}
 		#endregion
 
-		#region ImportRSS
-		public bool ShowImportRSSDialog()
+		#region ExportRSS
+		public bool ShowExportRSSDialog()
 		{
 			if(SelectedBlog==null)
 				return false;
@@ -427,7 +427,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			sfd.OverwritePrompt = true;
 			if(sfd.ShowDialog(this)==DialogResult.Cancel)
 				return false;
-			XmlDocument xd = (XmlDocument)rdoc.XmlDocument;
+			XmlDocument xd = rdoc.XmlDocument;
 			xd.Save(sfd.FileName);
 			MessageBox.Show(this, "Blog export to RSS 2.0 document successful.", "Export Complete", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			return true;
@@ -591,10 +591,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				return false;
 			if(this.CurrentStatus!=StatusType.EditingPlop)
 				this.CurrentStatus=StatusType.EditingPlop;
-			AddPlopDialog app = new AddPlopDialog();
-			if(app.ShowDialog(this)!=DialogResult.Cancel)
+			AddPlopDialog plopDialog = new AddPlopDialog();
+			if(plopDialog.ShowDialog(this)!=DialogResult.Cancel)
 			{
-				foreach(PlopTypeDescriptor ptd in app.Values)
+				foreach(PlopTypeDescriptor ptd in plopDialog.Values)
 				{
 					bool isCustomScripted = false;
 					// Custom scripted entries carry the 19-character prefix "CustomScriptedPlop:"
@@ -644,7 +644,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						XmlDocument xd = new XmlDocument();
 						xd.Load(path);
 						XmlNode xn = xd.SelectSingleNode("plop");
-						Plop p = blog.ImportPlop(xn);
+						blog.ImportPlop(xn);
 					}
 				}
 			}
@@ -671,7 +671,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			else
 			{
 				TemplateEditor te = new TemplateEditor();
-				te.Closed+=new EventHandler(this.TemplateEditor);
+				te.Closed+=new EventHandler(this.TemplateEditor_Closed);
 				te.Saved+=new EventHandler(this.TemplateEditor_Saved);
 				te.OwnerPlop = plop;
 				OpenedTemplateEditors.Add(plop.Id, te);

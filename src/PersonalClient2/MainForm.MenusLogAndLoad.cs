@@ -96,7 +96,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 			if (p != null)
 			{
-				TemplateEditor e1 = ShowTemplateEditor(p);
+				ShowTemplateEditor(p);
 			};
 		}
 
@@ -305,7 +305,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			bool lost_focus = false;
             // The active control is captured before the log takes focus, so focus can be handed
             // back to it when FocusLogWindow moved focus to the log tab.
-            Control tc = ActiveControl;
+            Control previousControl = ActiveControl;
 
 			if (App.UserViewSettings.FocusLogWindow & LogTab.Visible == true)
 			{
@@ -359,9 +359,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			txtLog.SelectionStart = txtLog.Text.Length;
 			txtLog.ScrollToCaret();
 			txtLog.AppendText(Text + "\r\n");
-			if (lost_focus && tc != null)
+			if (lost_focus && previousControl != null)
 			{
-				tc.Focus();
+				previousControl.Focus();
 			}
 
 		}
@@ -725,7 +725,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			g = sbdevent.Graphics;
 			// The bar is drawn to the right of the first status panel with a width equal to the
 			// progress value in pixels, so a progress of 100 paints a bar 100 pixels wide.
-			g.FillRectangle(ProgressPen.Brush, sbStatusBar.Panels[0].Width + 5, 6, (int)progress, 12);
+			g.FillRectangle(ProgressPen.Brush, sbStatusBar.Panels[0].Width + 5, 6, progress, 12);
 
 		}
 		#endregion StatusBarProgress Code

@@ -105,7 +105,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 
 		private void BlogTree_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e) {
 			try {
-				bool C = false;
+				bool blogMismatch = false;
 				TreeNode n = BlogTree.SelectedNode;
 				if (BlogTree.IsArticlesNode(n)) {
 					OpenBlog(BlogTree.BlogFromNode(n));
@@ -124,10 +124,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 							}
 							this.SelectedBlogBrowser.CurrentView = BlogBrowser.BlogBrowserView.Article;
 						} else {
-							C = true;
+							blogMismatch = true;
 						}
 					} else {
-						C = true;
+						blogMismatch = true;
 					}
 				} else if (BlogTree.IsDeletedArticlesNode(n)) {
 					OpenBlog(BlogTree.BlogFromNode(n));
@@ -145,12 +145,12 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 							}
 							this.SelectedBlogBrowser.CurrentView = BlogBrowser.BlogBrowserView.Article;
 						} else {
-							C = true;
+							blogMismatch = true;
 						}
 					}
 				}
 				// A mismatch from either branch is reported.
-				if (C)
+				if (blogMismatch)
 					MessageBox.Show(this
 						, "Error: Couldn't match up selected blog with visible blog. BlogTree_DoubleClick"
 						, "Error! Report me!");
@@ -175,7 +175,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 			if (BlogTree.IsBlogNode(e.Node)) e.Node.ImageIndex = ICON_BLOG_CLOSED;
 		}
 
-		private void TemplateEditor(object sender, System.EventArgs e) {
+		private void TemplateEditor_Closed(object sender, System.EventArgs e) {
 			try {
 				this.OpenedTemplateEditors.Remove(((TemplateEditor)sender).OwnerPlop.Id);
 			} catch (Exception ex) {
@@ -465,15 +465,15 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 		private void Blog_PublishStopped(object sender, Plop.PublishResultsEventArgs e) {
 			// The status is reverted only if publishing still owns it.
 			if (CurrentStatus == StatusType.PublishingBlog) RevertStatus();
-			bool S = e.Result.PublishSuccess;
-			bool K = e.Result.PostSuccess;
+			bool publishSuccess = e.Result.PublishSuccess;
+			bool postSuccess = e.Result.PostSuccess;
 			// Full publish success takes precedence; posting success alone counts as partial
 			// success, and neither counts as failure, which also logs any details as an error.
-			if (S) {
+			if (publishSuccess) {
 				Log("Blog \"" + ((Blog)sender).Name + "\" (" + ((Blog)sender).Id + ") publish completed successfully."
 					, LogLevel.Normal, LogEventSeverity.Information);
 				App.PlayEventSound(App.SoundEvent.BlogPublishSuccess);
-			} else if (K) {
+			} else if (postSuccess) {
 				Log("Blog \"" + ((Blog)sender).Name + "\" (" + ((Blog)sender).Id + ") publish completed or was stopped."
 					, LogLevel.Normal, LogEventSeverity.Information);
 				App.PlayEventSound(App.SoundEvent.BlogPublishSemiSuccess);
