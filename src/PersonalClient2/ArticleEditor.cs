@@ -1648,7 +1648,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						int size = Editor.Selection.FontSize;
 						// HTML sizes 1 to 6 map to combo indexes 0 to 5, e.g. size 3 selects "3 -
 						// Medium".
-						this.cboFontSize.SelectedIndex =  (int)size - 1;
+						this.cboFontSize.SelectedIndex = size - 1;
 					}
 
 					break;
