@@ -784,17 +784,17 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if (OwnerPlop == null)
 				return;
 
-			string localPlopName = OwnerPlop.OwnerBlog.Name;
+			string localBlogName = OwnerPlop.OwnerBlog.Name;
 			// Each name longer than 15 characters is cut to 12 characters plus "...". For example,
 			// a 20-character name becomes a 15-character one.
-			if (localPlopName.Length > 15)
-				localPlopName = localPlopName.Substring(0, 12) + "...";
-
-			string localBlogName = OwnerPlop.Name;
 			if (localBlogName.Length > 15)
 				localBlogName = localBlogName.Substring(0, 12) + "...";
 
-			lblFormName.Text = localPlopName + " : " + localBlogName + " : Scripts";
+			string localPlopName = OwnerPlop.Name;
+			if (localPlopName.Length > 15)
+				localPlopName = localPlopName.Substring(0, 12) + "...";
+
+			lblFormName.Text = localBlogName + " : " + localPlopName + " : Scripts";
 
 			if (CurrentScript != null)
 				Text = CurrentScript.Id + " Script";
