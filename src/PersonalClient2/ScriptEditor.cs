@@ -832,10 +832,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						{
 							bResetting = true;
 								string newItemNameString = "[" + itemNameString + "]";
-								int curr2sI = ItemList.SelectedIndex;
-								ItemList.Items.Insert(curr2sI, newItemNameString);
-								ItemList.Items.RemoveAt(curr2sI + 1);
-								ItemList.SelectedIndex = curr2sI;
+								int index = ItemList.SelectedIndex;
+								ItemList.Items.Insert(index, newItemNameString);
+								ItemList.Items.RemoveAt(index + 1);
+								ItemList.SelectedIndex = index;
 							bResetting = false;
 						}
 					}
@@ -847,10 +847,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						{
 							bResetting = true;
 								string newItemNameString = itemNameString.Substring(1, itemNameString.Length - 2);
-								int curr2sI = ItemList.SelectedIndex;
-								ItemList.Items.Insert(curr2sI, newItemNameString);
-								ItemList.Items.RemoveAt(curr2sI + 1);
-								ItemList.SelectedIndex = curr2sI;
+								int index = ItemList.SelectedIndex;
+								ItemList.Items.Insert(index, newItemNameString);
+								ItemList.Items.RemoveAt(index + 1);
+								ItemList.SelectedIndex = index;
 							bResetting = false;
 						}
 					}
