@@ -866,10 +866,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					return null;
 				// List text may carry brackets, so they are stripped before looking the script up
 				// by Id in sL.
-				string curr2s = ItemList.SelectedItem.ToString();
-				if (curr2s.Substring(0, 1) == "[" && curr2s.Substring(curr2s.Length - 1, 1) == "]")
-					curr2s = curr2s.Substring(1, curr2s.Length - 2);
-				Script retval = (Script)sL[curr2s];
+				string scriptId = ItemList.SelectedItem.ToString();
+				if (scriptId.Substring(0, 1) == "[" && scriptId.Substring(scriptId.Length - 1, 1) == "]")
+					scriptId = scriptId.Substring(1, scriptId.Length - 2);
+				Script retval = (Script)sL[scriptId];
 
 				return retval;
 			}
@@ -877,10 +877,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			{
 				for (int c = 0; c < ItemList.Items.Count; c++)
 				{
-					string curr2s = ItemList.Items[c].ToString();
-					if (curr2s.Substring(0, 1) == "[" && curr2s.Substring(curr2s.Length - 1, 1) == "]")
-						curr2s = curr2s.Substring(1, curr2s.Length - 2);
-					if (value.Id == curr2s)
+					string scriptId = ItemList.Items[c].ToString();
+					if (scriptId.Substring(0, 1) == "[" && scriptId.Substring(scriptId.Length - 1, 1) == "]")
+						scriptId = scriptId.Substring(1, scriptId.Length - 2);
+					if (value.Id == scriptId)
 					{
 						ItemList.SetSelected(c, true);
 						Activate();
