@@ -910,20 +910,20 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				bResetting = true;
 
 					{ // save control contents to plop object
-						string csS;
+						string prevId;
 
 						if (prevSelected != null)
 						{
-							csS = prevSelected.ToString();
-							if (csS.Substring(0, 1) == "[" && 
-								csS.Substring(csS.Length - 1, 1) == "]")
-								csS = csS.Substring(1, csS.Length - 2);
+							prevId = prevSelected.ToString();
+							if (prevId.Substring(0, 1) == "[" && 
+								prevId.Substring(prevId.Length - 1, 1) == "]")
+								prevId = prevId.Substring(1, prevId.Length - 2);
 
-							if (sL[csS] != null)
+							if (sL[prevId] != null)
 							{
-								((Script)sL[csS]).Value = Editor.Text;
-								((Script)sL[csS]).Language = cboType.Text;
-								((Script)sL[csS]).SourceFile = txtSrc.Text;
+								((Script)sL[prevId]).Value = Editor.Text;
+								((Script)sL[prevId]).Language = cboType.Text;
+								((Script)sL[prevId]).SourceFile = txtSrc.Text;
 							}
 
 
