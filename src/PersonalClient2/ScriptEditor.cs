@@ -1432,9 +1432,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		private void mnuEditCut_Click(object sender, System.EventArgs e)
 		{
 			// The selection is captured before it is cleared, because clearing it loses the text.
-			string tmpS					= Editor.SelectedText;
+			string selection				= Editor.SelectedText;
 			Editor.SelectedText			= "";
-			Clipboard.SetDataObject(tmpS);
+			Clipboard.SetDataObject(selection);
 		}
 
 		private void mnuEditCopy_Click(object sender, System.EventArgs e)
