@@ -749,15 +749,15 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					sL = new PlopScriptList(scriptsNode);
 					for (int c = 0; c < oSL.Count; c++)
 					{
-						Script script = sL.Create(((Script)oSL[c]).Id);
+						Script script = sL.Create(oSL[c].Id);
 					
-						script.Id = ((Script)oSL[c]).Id;
-						script.Language = ((Script)oSL[c]).Language;
-						script.Locked = ((Script)oSL[c]).Locked;
-						script.Remote = ((Script)oSL[c]).Remote;
-						script.ResetScriptControl = ((Script)oSL[c]).ResetScriptControl;
-						script.Value = ((Script)oSL[c]).Value;
-						script.SourceFile = ((Script)oSL[c]).SourceFile;
+						script.Id = oSL[c].Id;
+						script.Language = oSL[c].Language;
+						script.Locked = oSL[c].Locked;
+						script.Remote = oSL[c].Remote;
+						script.ResetScriptControl = oSL[c].ResetScriptControl;
+						script.Value = oSL[c].Value;
+						script.SourceFile = oSL[c].SourceFile;
 					}
 
 				// A list item is shown as "[Id]" when its script has no Value. Items are added in
@@ -765,10 +765,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				// matching sL[c].
 				for (int c = 0; c < sL.Count; c++)
 				{
-					if (((Script)sL[c]).Value == "")
-						ItemList.Items.Add("[" + ((Script)sL[c]).Id + "]");
+					if (sL[c].Value == "")
+						ItemList.Items.Add("[" + sL[c].Id + "]");
 					else
-						ItemList.Items.Add(((Script)sL[c]).Id);
+						ItemList.Items.Add(sL[c].Id);
 				}
 
 				cmdAddCustom.Enabled = OwnerPlop.SupportList["CustomScripts"];
@@ -869,7 +869,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				string scriptId = ItemList.SelectedItem.ToString();
 				if (scriptId.Substring(0, 1) == "[" && scriptId.Substring(scriptId.Length - 1, 1) == "]")
 					scriptId = scriptId.Substring(1, scriptId.Length - 2);
-				Script retval = (Script)sL[scriptId];
+				Script retval = sL[scriptId];
 
 				return retval;
 			}
@@ -921,9 +921,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 							if (sL[prevId] != null)
 							{
-								((Script)sL[prevId]).Value = Editor.Text;
-								((Script)sL[prevId]).Language = cboType.Text;
-								((Script)sL[prevId]).SourceFile = txtSrc.Text;
+								sL[prevId].Value = Editor.Text;
+								sL[prevId].Language = cboType.Text;
+								sL[prevId].SourceFile = txtSrc.Text;
 							}
 
 
@@ -991,29 +991,29 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 			// Scripts removed in the editor are removed from the owner as well.
 			for (int i=OwnerPlop.Scripts.Count-1; i>=0; i--)
-				if (this.sL[((Script)OwnerPlop.Scripts[i]).Id] == null)
+				if (this.sL[OwnerPlop.Scripts[i].Id] == null)
 					OwnerPlop.Scripts.RemoveAt(i);
 
 			for (int i=0; i<this.sL.Count; i++)
 			{
 				// Ids missing from the owner are created there before their fields are copied
 				// across.
-				if (OwnerPlop.Scripts[((Script)this.sL[i]).Id] == null)
-					OwnerPlop.Scripts.Create(((Script)this.sL[i]).Id);		
+				if (OwnerPlop.Scripts[this.sL[i].Id] == null)
+					OwnerPlop.Scripts.Create(this.sL[i].Id);		
 
-				((Script)OwnerPlop.Scripts[((Script) this.sL[i]).Id]).Language				= ((Script) this.sL[i]).Language;
-				((Script)OwnerPlop.Scripts[((Script) this.sL[i]).Id]).Locked				= ((Script) this.sL[i]).Locked;
-				((Script)OwnerPlop.Scripts[((Script) this.sL[i]).Id]).ResetScriptControl	= ((Script) this.sL[i]).ResetScriptControl;
-				((Script)OwnerPlop.Scripts[((Script) this.sL[i]).Id]).Remote				= ((Script) this.sL[i]).Remote;
-				((Script)OwnerPlop.Scripts[((Script) this.sL[i]).Id]).Value					= ((Script) this.sL[i]).Value;
-				((Script)OwnerPlop.Scripts[((Script) this.sL[i]).Id]).SourceFile				= ((Script) this.sL[i]).SourceFile;
+				OwnerPlop.Scripts[this.sL[i].Id].Language				= this.sL[i].Language;
+				OwnerPlop.Scripts[this.sL[i].Id].Locked				= this.sL[i].Locked;
+				OwnerPlop.Scripts[this.sL[i].Id].ResetScriptControl	= this.sL[i].ResetScriptControl;
+				OwnerPlop.Scripts[this.sL[i].Id].Remote				= this.sL[i].Remote;
+				OwnerPlop.Scripts[this.sL[i].Id].Value					= this.sL[i].Value;
+				OwnerPlop.Scripts[this.sL[i].Id].SourceFile				= this.sL[i].SourceFile;
 
 				// A remote script that fails to upload shows a warning and rethrows. The remaining
 				// scripts are skipped, Dirty stays true and Saved is not raised.
 				try
 				{
-					if (((Script) this.sL[i]).Remote)
-						OwnerPlop.SetRemoteScript((Script)OwnerPlop.Scripts[((Script) this.sL[i]).Id]);
+					if (this.sL[i].Remote)
+						OwnerPlop.SetRemoteScript(OwnerPlop.Scripts[this.sL[i].Id]);
 				}
 				catch (Exception e)
 				{
@@ -1090,7 +1090,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 			for (int i=0; i<sL.Count; i++)
 			{
-				if (((Script)sL[i]).Id == newName)
+				if (sL[i].Id == newName)
 				{
 					MessageBox.Show(this, "Id already exists!", "Error",
 						MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -1157,7 +1157,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 				// Locked scripts are never removed. The index is used directly on sL because of
 				// the shared ordering with ItemList.
-				if (((Script)sL[index]).Locked)
+				if (sL[index].Locked)
 					return;
 
 				// Selecting a neighbour before removing makes the selection handler save the
@@ -1309,7 +1309,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					CurrentScript = script;
 				}
 				else
-					CurrentScript = (Script)sL[fileName];
+					CurrentScript = sL[fileName];
 				Editor.Text					= fileContents;
 			}
 		}
@@ -1333,21 +1333,21 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// markers back in line with the merged values.
 			for (int c=0; c<pSL.Count; c++)
 			{
-				if (sL[((Script)pSL[c]).Id] == null) ItemList.Items.Add(((Script)pSL[c]).Id);
-				sL.AddOrUpdate((Script)pSL[c]);
+				if (sL[pSL[c].Id] == null) ItemList.Items.Add(pSL[c].Id);
+				sL.AddOrUpdate(pSL[c]);
 			}
 
 			CheckBrackets();
 
 			if (CurrentScript != null && pSL[CurrentScript.Id] != null)
-				Editor.Text				= ((Script)pSL[CurrentScript.Id]).Value;
+				Editor.Text				= pSL[CurrentScript.Id].Value;
 		}
 
 		private void CheckBrackets()
 		{
 			for (int c=0; c<sL.Count; c++)
 			{
-				bool hasValue			= (((Script)sL[c]).Value != "");
+				bool hasValue			= (sL[c].Value != "");
 				string itemVal			= ItemList.Items[c].ToString();
 				bool hasBrackets		= (itemVal.Substring(0, 1) == "[" && itemVal.Substring(itemVal.Length-1, 1) == "]"); 
 
