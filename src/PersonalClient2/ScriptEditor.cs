@@ -869,9 +869,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				string scriptId = ItemList.SelectedItem.ToString();
 				if (scriptId.Substring(0, 1) == "[" && scriptId.Substring(scriptId.Length - 1, 1) == "]")
 					scriptId = scriptId.Substring(1, scriptId.Length - 2);
-				Script retval = sL[scriptId];
-
-				return retval;
+				return sL[scriptId];
 			}
 			set
 			{
