@@ -692,26 +692,26 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				for (int i=0;i<myTL.Count;i++)
 				{
 					// create the template with same Id
-					string sId = ((Template)myTL[i]).Id;
+					string sId = myTL[i].Id;
 					tmp = tL.Create(sId);
 					// set language
-					tmp.Language = ((Template)myTL[i]).Language;
+					tmp.Language = myTL[i].Language;
 					// set remote
-					tmp.Remote = ((Template)myTL[i]).Remote;
+					tmp.Remote = myTL[i].Remote;
 					// set locked
-					tmp.Locked = ((Template)myTL[i]).Locked;
+					tmp.Locked = myTL[i].Locked;
 					// set source file
-					tmp.SourceFile = ((Template)myTL[i]).SourceFile;
+					tmp.SourceFile = myTL[i].SourceFile;
 					//set value (clone)
-					tmp.Value = ((Template)myTL[i]).Value;
+					tmp.Value = myTL[i].Value;
 				}
 			
 				// add each template's id to list of items
 				for (int i=0;i<tL.Count;i++)
-					if (((Template)tL[i]).Value == "")
-						ItemList.Items.Add("[" + ((Template)tL[i]).Id + "]");
+					if (tL[i].Value == "")
+						ItemList.Items.Add("[" + tL[i].Id + "]");
 					else
-						ItemList.Items.Add(((Template)tL[i]).Id);
+						ItemList.Items.Add(tL[i].Id);
 
 				// Plop must be able to support custom templates in order to allow addition
 				this.cmdAddCustom.Enabled = OwnerPlop.SupportList["CustomTemplates"];
@@ -811,7 +811,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				if(strID.Substring(0, 1) == "[" && strID.Substring(strID.Length - 1, 1) == "]")
 					strID = strID.Substring(1, strID.Length - 2);
 
-				return (Template)tL[strID];
+				return tL[strID];
 			}
 			set
 			{
@@ -892,7 +892,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// caller's value is restored rather than cleared.
 			bool tempBResetting = bResetting;
 			bResetting = true;
-			Template t = (Template) tL[id];
+			Template t = tL[id];
 			// if a template with that Id still exists in the templates list
 			if (t != null)
 			{
@@ -944,31 +944,31 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 			// templates removed in the editor are removed from the plop as well
 			for (int i = OwnerPlop.Templates.Count - 1; i >= 0; i--)
-				if (tL[((Template)OwnerPlop.Templates[i]).Id] == null)
+				if (tL[OwnerPlop.Templates[i].Id] == null)
 					OwnerPlop.Templates.RemoveAt(i);
 
 			// loop through each template in template list
 			for (int i = 0; i < tL.Count; i++)
 			{
 				// create template if not already existing
-				if (OwnerPlop.Templates[((Template)tL[i]).Id] == null)
-					OwnerPlop.Templates.Create(((Template)tL[i]).Id);
+				if (OwnerPlop.Templates[tL[i].Id] == null)
+					OwnerPlop.Templates.Create(tL[i].Id);
 				
 				// copy over modified settings
-				((Template)OwnerPlop.Templates[((Template)tL[i]).Id]).Language = ((Template)tL[i]).Language;
-				((Template)OwnerPlop.Templates[((Template)tL[i]).Id]).Remote = ((Template)tL[i]).Remote;
-				((Template)OwnerPlop.Templates[((Template)tL[i]).Id]).Locked = ((Template)tL[i]).Locked;
-				((Template)OwnerPlop.Templates[((Template)tL[i]).Id]).SourceFile = ((Template)tL[i]).SourceFile;
-				((Template)OwnerPlop.Templates[((Template)tL[i]).Id]).Value = ((Template)tL[i]).Value;
+				OwnerPlop.Templates[tL[i].Id].Language = tL[i].Language;
+				OwnerPlop.Templates[tL[i].Id].Remote = tL[i].Remote;
+				OwnerPlop.Templates[tL[i].Id].Locked = tL[i].Locked;
+				OwnerPlop.Templates[tL[i].Id].SourceFile = tL[i].SourceFile;
+				OwnerPlop.Templates[tL[i].Id].Value = tL[i].Value;
 
 				// upload, if necessary
 				try
 				{
 					// ask confirmation to upload
-					if (((Template)tL[i]).Remote && 
+					if (tL[i].Remote && 
 						MessageBox.Show(this, "Upload changes to remote server?", "Upload templates?", 
 						MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
-						OwnerPlop.SetRemoteTemplate((Template)OwnerPlop.Templates[((Template)tL[i]).Id]);
+						OwnerPlop.SetRemoteTemplate(OwnerPlop.Templates[tL[i].Id]);
 				}
 				catch (Exception e)
 				{
@@ -1046,7 +1046,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			string id = f.Value;
 			// if this id already exists, don't worry about adding it
 			for (int i=0;i<tL.Count;i++)
-				if (((Template)tL[i]).Id == id)
+				if (tL[i].Id == id)
 				{
 					MessageBox.Show(this, "Id already exists!", "Error", 
 						MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -1109,7 +1109,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				int i = ItemList.SelectedIndex;
 				// tL is indexed by list position here, which only holds while ItemList and tL stay
 				// in the same order.
-				if (((Template)tL[i]).Locked) return;
+				if (tL[i].Locked) return;
 				// Prefer the next item, then the previous one, then no selection. For example,
 				// removing the last of three items selects index 1.
 				if (i < ItemList.Items.Count-1)
@@ -1294,7 +1294,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			CheckBrackets();
 			// if selected an existing one, set the content for user
 			if (this.CurrentTemplate != null && tmpl[this.CurrentTemplate.Id] != null)
-				this.Editor.Text = ((Template)tmpl[this.CurrentTemplate.Id]).Value;
+				this.Editor.Text = tmpl[this.CurrentTemplate.Id].Value;
 		}
 
 		private void CheckBrackets()
@@ -1302,7 +1302,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			for (int i = 0; i < tL.Count; i++)
 			{
 				// if it doesn't have source, bracket it - if
-				if ( ((Template)tL[i]).Value == "" )
+				if ( tL[i].Value == "" )
 				{
 					// is not already bracketed, make it so
 					if (ItemList.Items[i].ToString().Substring(0, 1) != "[" 
