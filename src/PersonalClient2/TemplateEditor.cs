@@ -1200,7 +1200,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						ext = strFn.Substring(strFn.LastIndexOf("."));
 					// The extension match is case-sensitive, so ".BLOG" falls to the default
 					// branch. Any exception stops the remaining files and is shown once below.
-					switch (String.Intern(ext))
+					switch (ext)
 					{
 						case ".blog":
 							XmlDocument xmlDoc = new XmlDocument();
