@@ -687,23 +687,23 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				xmlDoc.LoadXml("<templates />");
 				XmlNode templatesNode = xmlDoc.SelectSingleNode("/templates");
 				tL = new PlopTemplateList(templatesNode);
-				Template tmp;
+				Template template;
 				// loop through the real templates to copy each one to the correct one
 				for (int i=0;i<myTL.Count;i++)
 				{
 					// create the template with same Id
 					string sId = myTL[i].Id;
-					tmp = tL.Create(sId);
+					template = tL.Create(sId);
 					// set language
-					tmp.Language = myTL[i].Language;
+					template.Language = myTL[i].Language;
 					// set remote
-					tmp.Remote = myTL[i].Remote;
+					template.Remote = myTL[i].Remote;
 					// set locked
-					tmp.Locked = myTL[i].Locked;
+					template.Locked = myTL[i].Locked;
 					// set source file
-					tmp.SourceFile = myTL[i].SourceFile;
+					template.SourceFile = myTL[i].SourceFile;
 					//set value (clone)
-					tmp.Value = myTL[i].Value;
+					template.Value = myTL[i].Value;
 				}
 			
 				// add each template's id to list of items
