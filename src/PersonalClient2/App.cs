@@ -563,7 +563,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 				if (fMainForm != null) {
 					try {
 						SB.Append("\r\n\r\n");
-						SB.Append(((System.Windows.Forms.Control)fMainForm.txtLog).Text);
+						SB.Append(fMainForm.txtLog.Text);
 					} catch {}
 				}
 			} else {
