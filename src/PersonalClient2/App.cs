@@ -541,7 +541,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 		static public void ShowErrorMessage(Exception ex) {
 			// The exception is always rethrown after the message box, so callers still see it.
 			MessageBox.Show(ex.Message + " " + ex.StackTrace , "Error" , MessageBoxButtons.OK,MessageBoxIcon.Error);
-			string sLog = ex.Message;
 			throw ex;
 		}
 

@@ -883,8 +883,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		/// </summary>
 		public Blog BlogFromNode(TreeNode node)
 		{
-			TreeNode node2 = node;
-
 			if(!IsBlogNode(node))
 			{
 				try
