@@ -325,9 +325,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if(node == null)
 				return false;
 			string t = node.Tag.ToString(); 
-			string endFour = "";
-			try	{ endFour = t.Substring(t.Length - 10); } catch{}
-			if(endFour == "__ARTICLES")
+			string suffix = "";
+			try	{ suffix = t.Substring(t.Length - 10); } catch{}
+			if(suffix == "__ARTICLES")
 				return true;
 			return false;
 		}
@@ -337,9 +337,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if(node == null)
 				return false;
 			string t = node.Tag.ToString(); 
-			string endFour = "";
-			try	{ endFour = t.Substring(t.Length - 17); } catch{}
-			if(endFour == "__DELETEDARTICLES")
+			string suffix = "";
+			try	{ suffix = t.Substring(t.Length - 17); } catch{}
+			if(suffix == "__DELETEDARTICLES")
 				return true;
 			return false;
 		}
@@ -353,9 +353,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if(node == null)
 				return false;
 			string t = node.Tag.ToString(); 
-			string endFour = "";
-			try	{ endFour = t.Substring(t.Length - 6); } catch{}
-			if(endFour == "__BLOG")
+			string suffix = "";
+			try	{ suffix = t.Substring(t.Length - 6); } catch{}
+			if(suffix == "__BLOG")
 				return true;
 			return false;
 		}
