@@ -752,10 +752,10 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 				if ( evStatusTextChange != null )
 					evStatusTextChange( this , new StatusUpdateEventArgs( "Loading, please wait..." , LoadProgress ) );
 			} else {
-				int col = 0;
 				int row = 0;
-				this.ArticleList.CellFromPoint((int)e.x/15,(int)e.y/15,ref col,ref row);
-				int r = col;
+				int col = 0;
+				this.ArticleList.CellFromPoint((int)e.x/15,(int)e.y/15,ref row,ref col);
+				int r = row;
 				if ( r != LastHoverRow ) {
 					this.UnHoverRow(LastHoverRow);
 					this.HoverRow( r );
