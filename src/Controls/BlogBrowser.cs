@@ -457,7 +457,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 						if ( ( bShowDeleted && art.Deleted ) || ( !art.Deleted && !bShowDeleted ) )
 						if ( filter.Match(art) ) {
 							if ( AddArticleListRow(art) != 0 ) got++;
-							string p = ((double)((double)i / (double)total) * 100d).ToString();
+							string p = (((double)i / (double)total) * 100d).ToString();
 							if ( p.IndexOf(".") > -1 ) {
 								p = p.Substring(0,p.IndexOf("."));
 								shLoadProgress = short.Parse(p);
@@ -666,7 +666,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 
 		private void ArticlePreview_BeforeNavigate( object sender , AxSHDocVw.DWebBrowserEvents2_BeforeNavigate2Event e) {
 			if ( PreviewDocument != null && App.fMainForm != null ) {
-				App.fMainForm.OpenBrowser(((object)e.uRL).ToString());
+				App.fMainForm.OpenBrowser(e.uRL.ToString());
 				e.cancel = true;
 			}
         }
@@ -1586,7 +1586,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			IPlopConfigForm form;
 			form = oPlop.ConfigForm;
 			if ( form != null )
-				if ( ((object)form).GetType().IsSubclassOf(typeof(UserControl)) ) {
+				if ( form.GetType().IsSubclassOf(typeof(UserControl)) ) {
 					UserControl uf = (UserControl)form;
 					this.ShowPlopConfig(oPlop , uf );
 				} else this.ShowNoPlopConfig();
@@ -1659,7 +1659,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			return false;
 		}
 		private void ConfigForm_ShowScriptEditor(object sender, DescribedEventArgs e) {
-			Plop plop = (Plop) ((IPlopConfigForm) sender).Plop;
+			Plop plop = ((IPlopConfigForm) sender).Plop;
 			if ( App.fMainForm != null ) {
 				ScriptEditor SE = App.fMainForm.ShowScriptEditor(plop);
 				if ( e.Description.Trim() != "" ) SE.CurrentScript = plop.Scripts[e.Description];
@@ -1671,7 +1671,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			}
 		}
 		private void ConfigForm_ShowTemplateEditor(object sender, DescribedEventArgs e) {
-			Plop plop = (Plop) ((IPlopConfigForm) sender).Plop;
+			Plop plop = ((IPlopConfigForm) sender).Plop;
 			if ( App.fMainForm != null ) {
 				TemplateEditor TE = App.fMainForm.ShowTemplateEditor(plop);
 				if ( e.Description.Trim() != "" ) TE.CurrentTemplate = plop.Templates[e.Description];
@@ -1817,7 +1817,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			searchFor.SubFiltersMatchQuality = (ArticleFilter.MatchQuality) Enum.Parse(typeof(ArticleFilter.MatchQuality),cboFilterMatchOption.Text,true);
 			if ( chkTitleFilter.Checked ) {
 				ArticleFilter af = OriginalFilter.Clone();
-				string t = (string) txtTitleFilter.Text;
+				string t = txtTitleFilter.Text;
 				if ( t.IndexOf(" ") == -1 && t.IndexOf(",") == -1 )
 					af.RequireContains.Add("Title",t);
 				else if ( t.IndexOf(",") > -1 )
@@ -1830,7 +1830,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			}
 			if ( chkBodyFilter.Checked ) {
 				ArticleFilter af = OriginalFilter.Clone();
-				string t = (string) txtBodyFilter.Text;
+				string t = txtBodyFilter.Text;
 				if ( t.IndexOf(" ") == -1 && t.IndexOf(",") == -1 )
 					af.RequireContains.Add("Body",t);
 				else if ( t.IndexOf(",") > -1 )
@@ -1843,7 +1843,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			}
 			if ( chkCategoryFilter.Checked ) {
 				ArticleFilter af = OriginalFilter.Clone();
-				string t = (string) txtCategoryFilter.Text;
+				string t = txtCategoryFilter.Text;
 				if ( t.IndexOf(" ") == -1 && t.IndexOf(",") == -1 )
 					af.RequireContains.Add("Category",t);
 				else if ( t.IndexOf(",") > -1 )
@@ -1856,7 +1856,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			}
 			if ( chkSignificanceFilter.Checked ) {
 				ArticleFilter af = OriginalFilter.Clone();
-				string t = (string) cboSignificanceFilter.Text;
+				string t = cboSignificanceFilter.Text;
 				if ( t.IndexOf(" ") == -1 && t.IndexOf(",") == -1 )
 					af.RequireContains.Add("Significance",t);
 				else if ( t.IndexOf(",") > -1 )
@@ -1869,9 +1869,9 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			}
 			if ( chkDateFilter.Checked ) {
 				ArticleFilter af = OriginalFilter.Clone();
-				string t = (string) cboDateRayDateRel.Text;
+				string t = cboDateRayDateRel.Text;
 				t = t.Replace(" ","");
-				string t2 = (string) this.cboDateRangeFilterOption.Text;
+				string t2 = this.cboDateRangeFilterOption.Text;
 				if ( t2 == "range" )
 					t2 = t2 + " (" + MiscUtil.DateToRFC822String(dtDateFilter.Value,true) + ") to (" + MiscUtil.DateToRFC822String(dtDateFilter2.Value,true) + ")";
 				else

@@ -242,7 +242,7 @@ namespace Galvirel.Applications.PowerBlog.Controls
 		
 		public string CurrentUrl
 		{
-			get	{ return (string)(IE.LocationURL); }
+			get	{ return IE.LocationURL; }
 		}
 
 		public mshtml.HTMLDocument Document
