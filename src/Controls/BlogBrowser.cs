@@ -265,8 +265,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 				if ( selectedIndex == -1 )
 					return null;
 				else {
-					Plop oPlop = Blog.Plops[selectedIndex];
-					return oPlop;
+					return Blog.Plops[selectedIndex];
 				}
 			}
 			set	{ 
@@ -649,8 +648,7 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			if ( App.fMainForm != null && art != null )
 				App.fMainForm.OpenArticle(art);
 			else {
-				Galvirel.Applications.PowerBlog.BlogObjects.Article article1 = art;
-				Galvirel.Applications.PowerBlog.PersonalClient2.ArticleEditor editor1 = new Galvirel.Applications.PowerBlog.PersonalClient2.ArticleEditor(article1, new BlogCollection(new Galvirel.Applications.PowerBlog.BlogObjects.Blog[] { art.OwnerBlog }));
+				Galvirel.Applications.PowerBlog.PersonalClient2.ArticleEditor editor1 = new Galvirel.Applications.PowerBlog.PersonalClient2.ArticleEditor(art, new BlogCollection(new Galvirel.Applications.PowerBlog.BlogObjects.Blog[] { art.OwnerBlog }));
 				if (App.EditorWindows[editor1.Id] == null)
 				{
 					Galvirel.Applications.PowerBlog.PersonalClient2.App.EditorWindows.Add(editor1);

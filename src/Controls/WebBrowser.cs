@@ -50,8 +50,7 @@ namespace Galvirel.Applications.PowerBlog.Controls
 		{
 			if ((string)e.uRL != "about:blank")
 			{
-				string newUrl = (string)e.uRL;
-				txtNavigation.Text = newUrl;
+				txtNavigation.Text = (string)e.uRL;
 
 				bool alreadyExists = false;
 				for (int i=0;i<txtNavigation.Items.Count;i++)

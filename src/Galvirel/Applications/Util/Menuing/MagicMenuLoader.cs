@@ -97,8 +97,7 @@ namespace Galvirel.Applications.Util.Menuing
 						// handler.
 						if (prms.Length == 2 && prms[0].ParameterType == typeof(object) && prms[1].ParameterType == typeof(EventArgs))
 						{
-							object o = m.Owner;
-							menu.Click += (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), o, m.Method.Name);
+							menu.Click += (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), m.Owner, m.Method.Name);
 						}
 						else if (prms.Length == 0)
 						{
