@@ -648,16 +648,16 @@ namespace Galvirel.Applications.PowerBlog.Controls {
 			if ( App.fMainForm != null && art != null )
 				App.fMainForm.OpenArticle(art);
 			else {
-				Galvirel.Applications.PowerBlog.PersonalClient2.ArticleEditor editor1 = new Galvirel.Applications.PowerBlog.PersonalClient2.ArticleEditor(art, new BlogCollection(new Galvirel.Applications.PowerBlog.BlogObjects.Blog[] { art.OwnerBlog }));
-				if (App.EditorWindows[editor1.Id] == null)
+				Galvirel.Applications.PowerBlog.PersonalClient2.ArticleEditor editor = new Galvirel.Applications.PowerBlog.PersonalClient2.ArticleEditor(art, new BlogCollection(new Galvirel.Applications.PowerBlog.BlogObjects.Blog[] { art.OwnerBlog }));
+				if (App.EditorWindows[editor.Id] == null)
 				{
-					Galvirel.Applications.PowerBlog.PersonalClient2.App.EditorWindows.Add(editor1);
-					editor1.Show();
+					Galvirel.Applications.PowerBlog.PersonalClient2.App.EditorWindows.Add(editor);
+					editor.Show();
 				}
 				else
 				{
-					App.EditorWindows[editor1.Id].Show();
-					App.EditorWindows[editor1.Id].Focus();
+					App.EditorWindows[editor.Id].Show();
+					App.EditorWindows[editor.Id].Focus();
 				}
 			}
 		}
