@@ -69,11 +69,11 @@ namespace Galvirel.Applications.PowerBlog.Controls
 		{
 			// The event args carry both the previous and the new title, so CurrentTitle is updated
 			// only after they are built.
-			StringModifiedEventArgs noe = new StringModifiedEventArgs("Title", this.CurrentTitle, e.text);
+			StringModifiedEventArgs titleArgs = new StringModifiedEventArgs("Title", this.CurrentTitle, e.text);
 			CurrentTitle = e.text;
 			
 			if (TitleChanged != null)
-				TitleChanged(this, noe);
+				TitleChanged(this, titleArgs);
 		}
 
 		public string Title
