@@ -503,7 +503,7 @@ namespace Galvirel.DHTMLTextBox
 		#endregion
 
 		#region Selection commands
-		internal int A
+		internal int SelStart
 		{
 			get
 			{
@@ -511,7 +511,7 @@ namespace Galvirel.DHTMLTextBox
 			}
 		}
 
-		internal int B
+		internal int SelEnd
 		{
 			get
 			{
@@ -532,7 +532,7 @@ namespace Galvirel.DHTMLTextBox
 		/// </summary>
 		internal Elem Find(string names, string attr)
 		{
-			int k = Math.Max(0, A < B ? A : A - 1);
+			int k = Math.Max(0, SelStart < SelEnd ? SelStart : SelStart - 1);
 			if (k >= D.Length)
 				return null;
 			return Array.FindLast(St[k], delegate(Elem x) { return Is(names, x.Name) && (attr == null || Attr(x, attr) != null); });
@@ -621,16 +621,16 @@ namespace Galvirel.DHTMLTextBox
 		internal void Style(bool on, string open, string close, string names, string attr)
 		{
 			if (on)
-				Wrap(A, B, open, close, null, true);
+				Wrap(SelStart, SelEnd, open, close, null, true);
 			else
-				Unwrap(A, B, names, attr);
+				Unwrap(SelStart, SelEnd, names, attr);
 		}
 
 		internal int LineStart
 		{
 			get
 			{
-				return A == 0 ? 0 : D.LastIndexOf('\n', A - 1) + 1;
+				return SelStart == 0 ? 0 : D.LastIndexOf('\n', SelStart - 1) + 1;
 			}
 		}
 
@@ -638,7 +638,7 @@ namespace Galvirel.DHTMLTextBox
 		{
 			get
 			{
-				int k = B < D.Length ? D.IndexOf('\n', B) : -1;
+				int k = SelEnd < D.Length ? D.IndexOf('\n', SelEnd) : -1;
 				return k < 0 ? D.Length : k;
 			}
 		}
@@ -648,8 +648,8 @@ namespace Galvirel.DHTMLTextBox
 		/// </summary>
 		internal void Replace(string h)
 		{
-			int tail = D.Length - B;
-			Commit(Splice(A, B, h), true);
+			int tail = D.Length - SelEnd;
+			Commit(Splice(SelStart, SelEnd, h), true);
 			Done(Math.Max(0, D.Length - tail), 0);
 		}
 		#endregion

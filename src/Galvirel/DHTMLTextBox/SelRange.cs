@@ -131,7 +131,7 @@ namespace Galvirel.DHTMLTextBox
 
 		public void Outdent()
 		{
-			box.Unwrap(box.A, box.B, " BLOCKQUOTE ", null);
+			box.Unwrap(box.SelStart, box.SelEnd, " BLOCKQUOTE ", null);
 		}
 
 		public void InsertUnorderedList()
@@ -194,8 +194,8 @@ namespace Galvirel.DHTMLTextBox
 			string url = AskUrl(null);
 			if (url == null)
 				return;
-			if (box.A < box.B)
-				box.Wrap(box.A, box.B, "<A href=\"" + url + "\">", "</A>", null, true);
+			if (box.SelStart < box.SelEnd)
+				box.Wrap(box.SelStart, box.SelEnd, "<A href=\"" + url + "\">", "</A>", null, true);
 			else
 				box.Replace("<A href=\"" + url + "\">" + url + "</A>");
 		}
