@@ -43,11 +43,11 @@ namespace Galvirel.DHTMLTextBox
 		private string bodyCss = "";
 		private Color borderColor;
 		private Stack<string> undo = new Stack<string>(), redo = new Stack<string>();
-		// The shown text, the HTML span [S, E) behind each of its characters and the elements open there;
+		// The shown text, the HTML span [spanStart, spanEnd) behind each of its characters and the elements open there;
 		// generated characters (line breaks, bullets) have an empty span at the next real character.
-		internal string D = "";
-		private List<int> S, E;
-		private List<Elem[]> St;
+		internal string ShownText = "";
+		private List<int> spanStart, spanEnd;
+		private List<Elem[]> openElems;
 
 		public DHTMLTextBox()
 		{
@@ -185,7 +185,7 @@ namespace Galvirel.DHTMLTextBox
 		{
 			get
 			{
-				return D.Replace("\n", "\r\n");
+				return ShownText.Replace("\n", "\r\n");
 			}
 		}
 
@@ -222,7 +222,7 @@ namespace Galvirel.DHTMLTextBox
 			to.Push(html);
 			html = from.Pop();
 			Parse();
-			Done(Math.Min(rtbView.SelectionStart, D.Length), 0);
+			Done(Math.Min(rtbView.SelectionStart, ShownText.Length), 0);
 		}
 
 		protected override void OnLoad(EventArgs e)
@@ -276,9 +276,9 @@ namespace Galvirel.DHTMLTextBox
 		private void Parse()
 		{
 			StringBuilder d = new StringBuilder();
-			S = new List<int>();
-			E = new List<int>();
-			St = new List<Elem[]>();
+			spanStart = new List<int>();
+			spanEnd = new List<int>();
+			openElems = new List<Elem[]>();
 			List<Elem> open = new List<Elem>();
 			Elem[] snap = new Elem[0];
 			string pend = "";
@@ -373,15 +373,15 @@ namespace Galvirel.DHTMLTextBox
 				}
 				i = j;
 			}
-			D = d.ToString();
+			ShownText = d.ToString();
 		}
 
 		private void Put(StringBuilder d, char c, int s, int e, Elem[] snap)
 		{
 			d.Append(c);
-			S.Add(s);
-			E.Add(e);
-			St.Add(snap);
+			spanStart.Add(s);
+			spanEnd.Add(e);
+			openElems.Add(snap);
 		}
 
 		/// <summary>
@@ -391,13 +391,13 @@ namespace Galvirel.DHTMLTextBox
 		private void Show(int start, int length)
 		{
 			updating = true;
-			rtbView.Text = D;
-			for (int a = 0, k = 1; k <= D.Length; k++)
+			rtbView.Text = ShownText;
+			for (int a = 0, k = 1; k <= ShownText.Length; k++)
 			{
-				if (k == D.Length || St[k] != St[a] || D[k] == '\n' || D[a] == '\n')
+				if (k == ShownText.Length || openElems[k] != openElems[a] || ShownText[k] == '\n' || ShownText[a] == '\n')
 				{
-					if (D[a] != '\n')
-						Format(a, k - a, St[a]);
+					if (ShownText[a] != '\n')
+						Format(a, k - a, openElems[a]);
 					a = k;
 				}
 			}
@@ -473,13 +473,13 @@ namespace Galvirel.DHTMLTextBox
 			int lo = html.Length;
 			for (int k = b - 1; k >= a; k--)
 			{
-				if (E[k] > S[k] && E[k] <= lo)
+				if (spanEnd[k] > spanStart[k] && spanEnd[k] <= lo)
 				{
-					h.Remove(S[k], E[k] - S[k]);
-					lo = S[k];
+					h.Remove(spanStart[k], spanEnd[k] - spanStart[k]);
+					lo = spanStart[k];
 				}
 			}
-			h.Insert(a > 0 ? E[a - 1] : D.Length > 0 ? S[0] : html.Length, ins);
+			h.Insert(a > 0 ? spanEnd[a - 1] : ShownText.Length > 0 ? spanStart[0] : html.Length, ins);
 			return h.ToString();
 		}
 
@@ -533,9 +533,9 @@ namespace Galvirel.DHTMLTextBox
 		internal Elem Find(string names, string attr)
 		{
 			int k = Math.Max(0, SelStart < SelEnd ? SelStart : SelStart - 1);
-			if (k >= D.Length)
+			if (k >= ShownText.Length)
 				return null;
-			return Array.FindLast(St[k], delegate(Elem x) { return Is(names, x.Name) && (attr == null || Attr(x, attr) != null); });
+			return Array.FindLast(openElems[k], delegate(Elem x) { return Is(names, x.Name) && (attr == null || Attr(x, attr) != null); });
 		}
 
 		/// <summary>
@@ -546,11 +546,11 @@ namespace Galvirel.DHTMLTextBox
 			if (a >= b)
 				return;
 			// Widen [p0, p1) over the elements it cuts through, so the new element nests properly.
-			int p0 = S[a], p1 = E[b - 1];
+			int p0 = spanStart[a], p1 = spanEnd[b - 1];
 			for (bool moved = true; moved; )
 			{
 				moved = false;
-				foreach (Elem[] st in St)
+				foreach (Elem[] st in openElems)
 				{
 					foreach (Elem el in st)
 					{
@@ -572,10 +572,10 @@ namespace Galvirel.DHTMLTextBox
 			h.Insert(p1, close);
 			for (int k = b - 1; k >= a && br != null; k--)
 			{
-				if (D[k] == '\n' && E[k] > S[k])
+				if (ShownText[k] == '\n' && spanEnd[k] > spanStart[k])
 				{
-					h.Remove(S[k], E[k] - S[k]);
-					h.Insert(S[k], br);
+					h.Remove(spanStart[k], spanEnd[k] - spanStart[k]);
+					h.Insert(spanStart[k], br);
 				}
 			}
 			h.Insert(p0, open);
@@ -589,9 +589,9 @@ namespace Galvirel.DHTMLTextBox
 		internal bool Unwrap(int a, int b, string names, string attr)
 		{
 			List<Elem> els = new List<Elem>();
-			for (int k = a; k < Math.Max(b, a + 1) && k < D.Length; k++)
+			for (int k = a; k < Math.Max(b, a + 1) && k < ShownText.Length; k++)
 			{
-				foreach (Elem el in St[k])
+				foreach (Elem el in openElems[k])
 				{
 					if (Is(names, el.Name) && (attr == null || Attr(el, attr) != null) && !els.Contains(el))
 						els.Add(el);
@@ -630,7 +630,7 @@ namespace Galvirel.DHTMLTextBox
 		{
 			get
 			{
-				return SelStart == 0 ? 0 : D.LastIndexOf('\n', SelStart - 1) + 1;
+				return SelStart == 0 ? 0 : ShownText.LastIndexOf('\n', SelStart - 1) + 1;
 			}
 		}
 
@@ -638,8 +638,8 @@ namespace Galvirel.DHTMLTextBox
 		{
 			get
 			{
-				int k = SelEnd < D.Length ? D.IndexOf('\n', SelEnd) : -1;
-				return k < 0 ? D.Length : k;
+				int k = SelEnd < ShownText.Length ? ShownText.IndexOf('\n', SelEnd) : -1;
+				return k < 0 ? ShownText.Length : k;
 			}
 		}
 
@@ -648,9 +648,9 @@ namespace Galvirel.DHTMLTextBox
 		/// </summary>
 		internal void Replace(string h)
 		{
-			int tail = D.Length - SelEnd;
+			int tail = ShownText.Length - SelEnd;
 			Commit(Splice(SelStart, SelEnd, h), true);
-			Done(Math.Max(0, D.Length - tail), 0);
+			Done(Math.Max(0, ShownText.Length - tail), 0);
 		}
 		#endregion
 
@@ -660,9 +660,9 @@ namespace Galvirel.DHTMLTextBox
 				return;
 			string t = rtbView.Text.Replace("\r", "");
 			int p = 0, q = 0;
-			while (p < D.Length && p < t.Length && D[p] == t[p])
+			while (p < ShownText.Length && p < t.Length && ShownText[p] == t[p])
 				p++;
-			while (q < D.Length - p && q < t.Length - p && D[D.Length - 1 - q] == t[t.Length - 1 - q])
+			while (q < ShownText.Length - p && q < t.Length - p && ShownText[ShownText.Length - 1 - q] == t[t.Length - 1 - q])
 				q++;
 			StringBuilder ins = new StringBuilder();
 			for (int k = p; k < t.Length - q; k++)
@@ -676,9 +676,9 @@ namespace Galvirel.DHTMLTextBox
 					ins.Append(c == '<' ? "&lt;" : c == '>' ? "&gt;" : c == '&' ? "&amp;" : c.ToString());
 			}
 			int sel = rtbView.SelectionStart;
-			Commit(Splice(p, D.Length - q, ins.ToString()), true);
-			if (D != t)
-				Show(Math.Min(sel, D.Length), 0);
+			Commit(Splice(p, ShownText.Length - q, ins.ToString()), true);
+			if (ShownText != t)
+				Show(Math.Min(sel, ShownText.Length), 0);
 			if (HtmlChanged != null)
 				HtmlChanged(null, null);
 		}
