@@ -50,8 +50,7 @@ namespace Galvirel.Applications.PowerBlog.Controls
 		{
 			if ((string)e.uRL != "about:blank")
 			{
-				string newUrl = (string)e.uRL;
-				txtNavigation.Text = newUrl;
+				txtNavigation.Text = (string)e.uRL;
 
 				bool alreadyExists = false;
 				for (int i=0;i<txtNavigation.Items.Count;i++)
@@ -70,11 +69,11 @@ namespace Galvirel.Applications.PowerBlog.Controls
 		{
 			// The event args carry both the previous and the new title, so CurrentTitle is updated
 			// only after they are built.
-			StringModifiedEventArgs noe = new StringModifiedEventArgs("Title", this.CurrentTitle, e.text);
+			StringModifiedEventArgs titleArgs = new StringModifiedEventArgs("Title", this.CurrentTitle, e.text);
 			CurrentTitle = e.text;
 			
 			if (TitleChanged != null)
-				TitleChanged(this, noe);
+				TitleChanged(this, titleArgs);
 		}
 
 		public string Title
@@ -242,7 +241,7 @@ namespace Galvirel.Applications.PowerBlog.Controls
 		
 		public string CurrentUrl
 		{
-			get	{ return (string)(IE.LocationURL); }
+			get	{ return IE.LocationURL; }
 		}
 
 		public mshtml.HTMLDocument Document
