@@ -102,12 +102,12 @@ namespace Crownwood.Magic.Menus
 
 		private class CommandItem : ToolStripMenuItem
 		{
-			private MenuControl owner;
+			private MenuControl menuControl;
 			private MenuCommand command;
 
-			public CommandItem(MenuControl owner, MenuCommand command)
+			public CommandItem(MenuControl menuControl, MenuCommand command)
 			{
-				this.owner = owner;
+				this.menuControl = menuControl;
 				this.command = command;
 				Image = command.ShownImage;
 				ShortcutKeys = (Keys)command.Shortcut;
@@ -115,8 +115,8 @@ namespace Crownwood.Magic.Menus
 				command.Changed += Sync;
 				DropDownOpening += RefreshImages;
 				for (int i = 0; i < command.MenuCommands.Count; i++)
-					DropDownItems.Add(owner.MakeItem(command.MenuCommands[i]));
-				command.MenuCommands.Added += delegate(MenuCommand c) { DropDownItems.Add(owner.MakeItem(c)); };
+					DropDownItems.Add(menuControl.MakeItem(command.MenuCommands[i]));
+				command.MenuCommands.Added += delegate(MenuCommand c) { DropDownItems.Add(menuControl.MakeItem(c)); };
 			}
 
 			private void Sync(object sender, EventArgs e)
@@ -124,7 +124,7 @@ namespace Crownwood.Magic.Menus
 				if (command.Text == "-" && Owner != null)
 				{
 					command.Changed -= Sync;
-					Owner.Items.Insert(Owner.Items.IndexOf(this), owner.MakeItem(command));
+					Owner.Items.Insert(Owner.Items.IndexOf(this), menuControl.MakeItem(command));
 					Owner.Items.Remove(this);
 					return;
 				}
@@ -151,8 +151,8 @@ namespace Crownwood.Magic.Menus
 			protected override void OnMouseEnter(EventArgs e)
 			{
 				base.OnMouseEnter(e);
-				if (owner.Selected != null)
-					owner.Selected(command);
+				if (menuControl.Selected != null)
+					menuControl.Selected(command);
 			}
 		}
 	}
