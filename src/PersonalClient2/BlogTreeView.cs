@@ -676,7 +676,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		private TreeNode CreateBlogNode(Blog blog)
 		{
 			// The image indexes refer to entries in the assigned ImageList.
-			TreeNode node = new TreeNode(blog.Name, 61, 62);
+			TreeNode node = new TreeNode(blog.Name, MainForm.ICON_BLOG_CLOSED, MainForm.ICON_BLOG_OPEN);
 			if(blog == LoadedBlogs.PrimaryBlog)
 				node.NodeFont = new Font(Font, FontStyle.Bold);
 			else
