@@ -638,7 +638,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 				string[] sDefBlogs = UserConfig.DefaultBlogs;
 
 				for (int x=0; x < sDefBlogs.Length; x++) {
-					string sBlog = ((string)sDefBlogs.GetValue(x));
+					string sBlog = sDefBlogs[x];
 					try {
 						Blog OpenedBlog = null;
 						bool bOpen = false;

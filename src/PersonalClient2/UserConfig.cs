@@ -152,7 +152,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 				for (int i=0;i<value.Length;i++)
 				{
-					string webBlog = (string)value.GetValue(i);
+					string webBlog = value[i];
 					// Blank or whitespace-only entries are dropped. A null element in value would
 					// throw at Trim.
 					if (webBlog.Trim() != "")
@@ -223,7 +223,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 				for (int i=0;i<value.Length;i++)
 				{
-					string currentBlog = (string)value.GetValue(i);
+					string currentBlog = value[i];
 					if (currentBlog.Trim() != "")
 					{
 						// Web addresses, and file paths the getter has already encoded as file
@@ -313,7 +313,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 				for (int i=0;i<value.Length;i++)
 				{
-					string webBlog = (string)value.GetValue(i);
+					string webBlog = value[i];
 					if (webBlog.Trim() != "")
 					{
 						XmlNode gNode = ConfigDoc.CreateElement("src");
@@ -371,7 +371,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 				for (int i=0;i<value.Length;i++)
 				{
-					string curNg = (string)value.GetValue(i);
+					string curNg = value[i];
 					if (curNg.Trim() != "")
 					{
 						XmlNode gNode = ConfigDoc.CreateElement("src");
