@@ -1366,6 +1366,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			SaveFileDialog fd			= new SaveFileDialog();
 			fd.Filter					= "Script file (*.vbs, *.js)|*.vbs;*.js|Multi script file [export all] (*.scripts)|*.scripts|All files (*.*)|*.*";
 			fd.OverwritePrompt			= true;
+			// The name reaches the type step below as typed; the dialog would add the filter's first extension, .vbs.
+			fd.AddExtension				= false;
 
 			if (fd.ShowDialog(this) == DialogResult.Cancel)
 				return;

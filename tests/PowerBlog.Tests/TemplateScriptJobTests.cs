@@ -342,7 +342,8 @@ namespace PowerBlog.Tests
 		[Fact]
 		public void J46_ImportAndExportScriptFiles()
 		{
-			Plop plop = NewPlop(null, "ShowArticleUI");
+			Plop plop = NewPlop(null, "ShowArticleUI", "OnLoad");
+			plop.Scripts["OnLoad"].Language = "jscript";
 			string dir = Path.GetDirectoryName(plop.OwnerBlog.SourceFile);
 			ScriptEditor se = OpenEditor<ScriptEditor>(plop, "__SCRIPTS", "Scripts", "Script Editor");
 			File.WriteAllText(Path.Combine(dir, "pre.scripts"), "<scripts><script id=\"Pre\" language=\"vbscript\">p</script></scripts>");
@@ -351,6 +352,9 @@ namespace PowerBlog.Tests
 			Select(se, "ShowArticleUI");
 			FileMenu(se, "mnuFileExport", Path.Combine(dir, "one"), 0);
 			Assert.Equal(plop.Scripts["ShowArticleUI"].Value, File.ReadAllText(Path.Combine(dir, "one.vbs")));
+			Select(se, "OnLoad");
+			FileMenu(se, "mnuFileExport", Path.Combine(dir, "ol"), 0);
+			Assert.Equal(plop.Scripts["OnLoad"].Value, File.ReadAllText(Path.Combine(dir, "ol.js")));
 			FileMenu(se, "mnuFileExport", Path.Combine(dir, "all"), 1);
 			Assert.Equal("scripts", Xml(Path.Combine(dir, "all.scripts")).DocumentElement.Name);
 			File.WriteAllText(Path.Combine(dir, "x.vbs"), "' imported");
